@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Awake reads the TextMesh on this object, so the attribute makes sure one is always present.
+/// </summary>
+[RequireComponent(typeof(TextMesh))]
+public class LocalizedTextMesh : MonoBehaviour {
+    public string keyValue;
+
+    public LocalizedTextMesh() {
+    }
+
+    public void Awake() {
+        LocalizeTextMesh(this.keyValue);
+    }
+
+    /// <summary>
+    /// A null key logs an error and leaves the current text as it is.
+    /// </summary>
+    public void LocalizeTextMesh(string keyValue) {
+        if(keyValue == null) {
+            Debug.LogError("Please set the KeyValue that should be used for this TextMesh (" + name + ")");
+            return;
+        }
+        var text = gameObject.GetComponent<TextMesh>();
+        text.text = Language.Get(keyValue);
+    }
+}
