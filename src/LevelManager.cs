@@ -248,7 +248,7 @@ public class LevelManager : MonoBehaviour {
 		}
 
 		if (!TutorialManager.instance.basicTutorialCompleted && !NodeManager.instance._isTesting){
-			TutorialManager.instance.AppendTutorial (TutorialType.BASIC);
+			TutorialManager.instance.AppendTutorial (TutorialType.BASIC_1);
 			TutorialManager.instance.StartTutorial ();
 		}
 

@@ -106,7 +106,7 @@ public class LoadingManager : MonoBehaviour {
     {
         switch(type)
         {
-            case SceneType.MENU:
+            case SceneType.MAIN_MENU:
                 SceneManager.LoadScene(mainMenuScene);
                 break;
         }

@@ -96,7 +96,7 @@ public class MainUIPanel : UIPanel
         // Stops the dance loop before the scene load, since the loop would otherwise keep swapping
         // sprites during loading.
         Timing.KillCoroutines(danceRoutineKey);
-        LoadingManager.instance.LoadScene(SceneType.GAME);
+        LoadingManager.instance.LoadScene(SceneType.GAME, true);
         DisableInput();
     }
 

@@ -278,11 +278,11 @@ public class NodeManager : MonoBehaviour
                 {
                     // The bonus board starts where the other board ends, so the path carries on
                     // across the swap.
-                    nController.SetUpBoardForBonusStage(secondNodeController.GetEndNodeIndex(), BoardPathType.SEVEN_BY_SEVEN_HOLE);
+                    nController.SetUpBoardForBonusStage(secondNodeController.GetEndNodeIndex(), BoardPathType.SEVEN_BY_SEVEN_HOLE, false);
                 }
                 else
                 {
-                    nController.SetUpBoardForBonusStage(firstNodeController.GetEndNodeIndex(), BoardPathType.SEVEN_BY_SEVEN_HOLE);
+                    nController.SetUpBoardForBonusStage(firstNodeController.GetEndNodeIndex(), BoardPathType.SEVEN_BY_SEVEN_HOLE, false);
                 }
             }
             else if (_spawnBigBonus)
@@ -310,7 +310,7 @@ public class NodeManager : MonoBehaviour
             else
             {
                 nController.RandomLevel(GetTileSet(Random.Range(0, 5)), BoardPathType.SEVEN_BY_SEVEN, testType,
-                                  (BoardDifficulty)Random.Range(0, 4));
+                                  (BoardDifficulty)Random.Range(0, 4), 0);
             }
         }
         else
