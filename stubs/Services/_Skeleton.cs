@@ -20,3 +20,7 @@ namespace UnityEngine
         public static void ReportProgress(string id, double progress, Action<bool> callback) {}
     }
 }
+namespace Services
+{
+    public static class NativeDialog { public static string Pending; public static void Answer(bool ok) {} }
+}
