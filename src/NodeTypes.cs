@@ -6,6 +6,7 @@ public enum NodeTypes
 	NORMAL_1,
 	NORMAL_2,
 	NORMAL_3,
+	NORMAL_4,
 	DISABLED,
 	END
 }
