@@ -1,10 +1,91 @@
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    /// <summary>The MainMenu scene, with the objects kept across scenes.</summary>
+    /// <summary>The achievement assets, one file each under data/Achievements.</summary>
+    static List<AchievementData> Achievements()
+    {
+        List<AchievementData> list = new List<AchievementData>();
+        foreach (string file in Directory.GetFiles(Path.Combine(Application.dataPath, "Achievements"), "*.json"))
+        {
+            list.Add(Resources.Load<AchievementData>("Achievements/" + Path.GetFileNameWithoutExtension(file)));
+        }
+        list.Sort((a, b) => a.mType.CompareTo(b.mType));
+        return list;
+    }
+
+    /// <summary>
+    /// The objects the first scene holds that keep themselves across scenes. Every load of the
+    /// menu makes them again, and the copies remove themselves in Awake, as in Unity.
+    /// </summary>
+    static void Persistent()
+    {
+        SoundManager sound = Wiring.Add<SoundManager>(Wiring.Obj("SoundManager", null));
+        sound.audioDataList = Resources.Load<AudioDataList>("AudioDataList");
+
+        Transform loadingCanvas = Canvas("LoadingManager");
+        Wiring.Add<LoadingManager>(loadingCanvas.gameObject);
+
+        Wiring.Obj("AdManager", null, typeof(AdManager));
+
+        CharacterManager characters = Wiring.Obj("CharacterManager", null).AddComponent<CharacterManager>();
+        characters.charData = Resources.Load<CharacterDataList>("CharacterDataList");
+        characters.charPanelPrefab = CharPanelPrefab();
+        characters.characterCost = 200;
+        Wiring.Set(characters, "normalCharacters", 21);
+
+        Wiring.Obj("PlayerData", null, typeof(PlayerData));
+        Wiring.Obj("CharacterDataHandler", null, typeof(CharacterDataHandler));
+        AchievementController achievements = Wiring.Obj("AchievementController", null).AddComponent<AchievementController>();
+        achievements.mDataList = Achievements();
+        Wiring.Obj("TutorialDataHolder", null, typeof(TutorialDataHolder));
+        Wiring.Obj("AnalyticsManager", null, typeof(AnalyticsManager));
+        Wiring.Obj("FacebookManager", null, typeof(FacebookManager));
+        Wiring.Obj("IAPManager", null, typeof(IAPManager));
+        Wiring.Obj("GameServicesManager", null, typeof(GameServicesManager));
+    }
+
+    /// <summary>The title menu and the panels reached from it.</summary>
     static void BuildMainMenu()
     {
+        Persistent();
         Wiring.Obj("Main Camera", null, typeof(Camera));
+
+        Transform canvas = Canvas("Canvas");
+        MainUIManager manager = canvas.gameObject.AddComponent<MainUIManager>();
+        Wiring.Obj("EventSystem", null, typeof(EventSystem)).AddComponent<DragThresholdAdjust>().myCanvas = canvas.GetComponent<Canvas>();
+
+        BackgroundAnimator background = Wiring.Add<BackgroundAnimator>(Wiring.Obj("Background", null));
+        background.durationModifier = 1f;
+
+        Panel<MainUIPanel>(canvas, UIPanelType.MAIN);
+        SharedPanels(canvas);
+
+        CharacterUIPanel character = (CharacterUIPanel)manager.uiPanels.Find(p => p.panelType == UIPanelType.CHARACTER);
+        character.contentRect = character.charContent;
+        character.layoutGroup = character.charContent.gameObject.AddComponent<GridLayoutGroup>();
+
+        AchievementUIPanel achievement = Panel<AchievementUIPanel>(canvas, UIPanelType.ACHIEVEMENT);
+        achievement.contentRect = (RectTransform)achievement.contentTransform;
+        achievement.vLayoutGroup = achievement.contentTransform.gameObject.AddComponent<VerticalLayoutGroup>();
+
+        SettingUIPanel setting = Panel<SettingUIPanel>(canvas, UIPanelType.SETTING);
+        Wiring.Set(setting, "creditPanel", SubPanel<CreditUIPanel>(canvas));
+        Wiring.Set(setting, "followPanel", SubPanel<FollowUIPanel>(canvas));
+        LanguageUIPanel language = SubPanel<LanguageUIPanel>(canvas);
+        language.buttonImages = new List<Image>
+        {
+            language.englishButton.GetComponent<Image>(), language.malayButton.GetComponent<Image>(),
+            language.italianButton.GetComponent<Image>(), language.deutchButton.GetComponent<Image>()
+        };
+        Wiring.Set(setting, "languagePanel", language);
+
+        Wiring.Obj("MainManager", null).AddComponent<MainManager>().adBird = AdBird(canvas);
+        Wiring.Obj("AchievementManager", null).AddComponent<AchievementManager>().achievementPanelPrefab = AchievementPanelPrefab();
+        Wiring.Obj("LanguageManager", null, typeof(LanguageManager));
     }
 }

@@ -1,5 +1,6 @@
 // TEMPORARY signature skeleton (issue 3); replaced by the real classes, then deleted.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 public class UIPanel : MonoBehaviour {
@@ -15,6 +16,8 @@ public class UIPanel : MonoBehaviour {
 }
 public class UIManager : MonoBehaviour {
   public static UIManager instance;
+  public List<UIPanel> uiPanels = new List<UIPanel>();
+  public PurchaseGoldUI purchaseGoldUI;
   protected UIPanel _curActivePanel;
   public UIPanel curActivePanel { get { return _curActivePanel; } set { _curActivePanel = value; } }
   public bool havePrompt, isTransitioning, isShowingPurchase, isBuyFromSmallStore;
@@ -31,4 +34,5 @@ public class SettingUIPanel : UIPanel {
   public GameObject followExtraImage;
   public void CloseExtraPanel() {}
 }
+public class StoreUIPanel : UIPanel { public SCButton backButton; public List<SCButton> packButtons = new List<SCButton>(); }
 public enum LanguageItemKeys { PLAY }
