@@ -301,7 +301,7 @@ public class CharacterManager : MonoBehaviour {
     }
 
     public bool NoMoreCharacters() {
-        if (CharacterDataHandler.instance.mCharactersMaxed >= charData.charDataList.Count) {
+        if (CharacterDataHandler.instance.mCharactersMaxed >= normalCharacters) {
             return true;
         }
         return false;
