@@ -228,6 +228,7 @@ public class FragmentUnlockUIPanel : UIPanel
                 EnableInput();
 
                 UIManager.instance.canReturn = true;
+                UIManager.instance.isTransitioning = false;
             });
 
         // These run right after the sequence is built, not when it finishes. The final

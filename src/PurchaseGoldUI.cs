@@ -214,6 +214,7 @@ public class PurchaseGoldUI : UIPanel
             
             gameObject.SetActive(false);
             UIManager.instance.isShowingPurchase = false;
+            UIManager.instance.isTransitioning = false;
 
             if(IAPManager.instance.StillHaveConsumables())
             {
