@@ -3,6 +3,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using TMPro;
 
 public static partial class Scenes
 {
@@ -49,6 +50,13 @@ public static partial class Scenes
         Wiring.Obj("GameServicesManager", null, typeof(GameServicesManager));
     }
 
+    /// <summary>A label whose text comes from the language files.</summary>
+    static void Label(Component parent, LanguageItemKeys key)
+    {
+        GameObject label = Wiring.UI(key.ToString().ToLower(), parent.transform, typeof(TextMeshProUGUI));
+        label.AddComponent<LanguageItem>().mKey = key;
+    }
+
     /// <summary>The title menu and the panels reached from it.</summary>
     static void BuildMainMenu()
     {
@@ -62,7 +70,12 @@ public static partial class Scenes
         BackgroundAnimator background = Wiring.Add<BackgroundAnimator>(Wiring.Obj("Background", null));
         background.durationModifier = 1f;
 
-        Panel<MainUIPanel>(canvas, UIPanelType.MAIN);
+        MainUIPanel main = Panel<MainUIPanel>(canvas, UIPanelType.MAIN);
+        Label(main.playButton, LanguageItemKeys.PLAY);
+        Label(main.storeButton, LanguageItemKeys.STORE);
+        Label(main.characterButton, LanguageItemKeys.CHARACTERS);
+        Label(main.achievementButton, LanguageItemKeys.ACHIEVEMENTS);
+        Label(main.settingButton, LanguageItemKeys.SETTINGS);
         SharedPanels(canvas);
 
         CharacterUIPanel character = (CharacterUIPanel)manager.uiPanels.Find(p => p.panelType == UIPanelType.CHARACTER);
@@ -74,15 +87,19 @@ public static partial class Scenes
         achievement.vLayoutGroup = achievement.contentTransform.gameObject.AddComponent<VerticalLayoutGroup>();
 
         SettingUIPanel setting = Panel<SettingUIPanel>(canvas, UIPanelType.SETTING);
-        Wiring.Set(setting, "creditPanel", SubPanel<CreditUIPanel>(canvas));
-        Wiring.Set(setting, "followPanel", SubPanel<FollowUIPanel>(canvas));
+        Label(setting.mainPanelTransform, LanguageItemKeys.SETTINGS);
+        Label(setting.creditButton, LanguageItemKeys.CREDITS);
+        Label(setting.followButton, LanguageItemKeys.FOLLOW);
+        Label(setting.languageButton, LanguageItemKeys.LANGUAGE);
+        setting.creditPanel = SubPanel<CreditUIPanel>(canvas);
+        setting.followPanel = SubPanel<FollowUIPanel>(canvas);
         LanguageUIPanel language = SubPanel<LanguageUIPanel>(canvas);
         language.buttonImages = new List<Image>
         {
             language.englishButton.GetComponent<Image>(), language.malayButton.GetComponent<Image>(),
             language.italianButton.GetComponent<Image>(), language.deutchButton.GetComponent<Image>()
         };
-        Wiring.Set(setting, "languagePanel", language);
+        setting.languagePanel = language;
 
         Wiring.Obj("MainManager", null).AddComponent<MainManager>().adBird = AdBird(canvas);
         Wiring.Obj("AchievementManager", null).AddComponent<AchievementManager>().achievementPanelPrefab = AchievementPanelPrefab();
