@@ -19,6 +19,7 @@ public class UIManager : MonoBehaviour {
   public UIPanel curActivePanel { get { return _curActivePanel; } set { _curActivePanel = value; } }
   public bool havePrompt, isTransitioning, isShowingPurchase, isBuyFromSmallStore;
   public bool canReturn = true;
+  public PurchaseGoldUI purchaseGoldUI;
   public Sequence curSeq;
   protected virtual void Start() {}
   public UIPanel GetUIPanel(UIPanelType type) { return null; }
