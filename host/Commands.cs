@@ -65,7 +65,7 @@ public static class Commands
         }
         catch (Exception e) when (!(e is TargetInvocationException))
         {
-            return "! " + e.Message + "\n" + Help;
+            return "! " + e.Message;
         }
         return ScreenText.Render();
     }
