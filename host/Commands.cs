@@ -16,7 +16,7 @@ public static class Commands
     /// <summary>Game seconds that pass after a tap, key or drag, so its animation plays out.</summary>
     public const float Settle = 1f;
 
-    public const string Help = "commands: tap <Type>[<n>].<field> | tap <Type>[<n>] | key <Escape|Space|Alpha1|Alpha2|LeftShift> | "
+    public const string Help = "commands: tap <Type>[<n>].<field>[<i>] | tap <Type>[<n>] | key <Escape|Space|Alpha1|Alpha2|LeftShift> | "
         + "drag <row,col> <row,col> ... | focus <on|off> | answer <ok|cancel> | wait <seconds> | show | quit";
 
     /// <summary>Runs one command line and returns what to print.</summary>
@@ -72,7 +72,8 @@ public static class Commands
 
     /// <summary>
     /// Finds what a command names: "Type.field" (the object a field of the first active Type
-    /// holds), "Type[n].field" (of the n-th active one) or "Type[n]" (that component's object).
+    /// holds), "Type[n].field" (of the n-th active one), "Type.field[i]" (the i-th of a list
+    /// field) or "Type[n]" (that component's object).
     /// </summary>
     public static GameObject Target(string name)
     {
@@ -99,7 +100,17 @@ public static class Commands
         {
             return owner.gameObject;
         }
+        int item = -1;
+        if (field.EndsWith("]"))
+        {
+            item = int.Parse(field.Substring(field.IndexOf('[') + 1).TrimEnd(']'));
+            field = field.Substring(0, field.IndexOf('['));
+        }
         object value = Wiring.Get(owner, field);
+        if (item >= 0)
+        {
+            value = ((System.Collections.IList)value)[item];
+        }
         GameObject target = value is Component ? ((Component)value).gameObject : value as GameObject;
         if (target == null)
         {
