@@ -78,4 +78,58 @@ public class MenuTests
             Assert.Empty(Engine.Errors);
         }
     }
+
+    [Fact]
+    public void GachaSpendsGoldOnANewCharacterThatIsSavedAndShared()
+    {
+        using (Play play = Play.Returning())
+        {
+            TutorialDataHolder.instance.free_money_tutorial = true;
+            play.Do("key Alpha1");
+            play.Do("tap MainUIPanel.characterButton");
+            play.Do("tap CharacterUIPanel.purchaseButton");
+            Assert.Equal(UIPanelType.GACHA, UIManager.instance.curActivePanel.panelType);
+            Assert.Equal(100, (int)PlayerData.instance.playerGold);
+            play.Do("wait 2");
+            for (int i = 0; i < 3; i++)
+            {
+                play.Do("tap GachaUIPanel.goldenGachaButton");
+            }
+            play.Do("wait 3");
+            // The first character bought is always the dragon, and it becomes the main one.
+            Assert.True(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.DRAGON));
+            Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
+            play.Do("tap GachaUIPanel.shareButton");
+            Assert.Contains("[Share]", play.Log);
+            play.Do("tap GachaUIPanel.backButton");
+            play.Do("wait 1");
+            Assert.Equal(UIPanelType.CHARACTER, UIManager.instance.curActivePanel.panelType);
+
+            play.Restart();
+            Assert.True(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.DRAGON));
+            Assert.Equal(100, (int)PlayerData.instance.playerGold);
+        }
+    }
+
+    [Fact]
+    public void TappingAnOwnedCharacterMakesItTheMainOneAndTheMascotSwapsAtRandom()
+    {
+        using (Play play = Play.Returning())
+        {
+            CharacterDataHandler.instance.UnlockCharacter(CharacterID.DRAGON);
+            CharacterManager.instance.RefreshCharAvatars(null);
+            play.Do("tap MainUIPanel.characterButton");
+            play.Do("tap CharAvatarScript[" + (int)CharacterID.DRAGON + "]");
+            Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
+            Assert.Equal(CharacterID.DRAGON, PlayerPrefsHandler.GetLastChosenChar());
+            // A locked character only plays the miss sound.
+            play.Do("tap CharAvatarScript[" + (int)CharacterID.ORC + "]");
+            Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
+
+            play.Do("key Escape");
+            play.Do("tap MainUIPanel.dancingCharButton");
+            play.Do("wait 2");
+            Assert.Equal(CharacterID.CAVE_BOY, CharacterManager.instance.GetMainCharID());
+        }
+    }
 }
