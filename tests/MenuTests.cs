@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The main menu's jobs, played from the start as the host plays them.</summary>
+public class MenuTests
+{
+    [Fact]
+    public void BootLoadsTheSaveBuildsRosterAndAchievementsAndShowsTheMenu()
+    {
+        using (Play play = new Play())
+        {
+            Assert.Equal(UIPanelType.MAIN, UIManager.instance.curActivePanel.panelType);
+            Assert.Equal(28, Play.All<CharAvatarScript>().Count);
+            Assert.Equal(16, Play.All<AchievementPanelScript>().Count);
+            // The first run unlocks the first character and makes it the main one.
+            Assert.True(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.CAVE_BOY));
+            Assert.Equal(CharacterID.CAVE_BOY, CharacterManager.instance.GetMainCharID());
+            Assert.Contains("PLAY", play.Do("show"));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void AChangeIsSavedOnTheSceneChangeAndLoadedOnTheNextStart()
+    {
+        using (Play play = new Play())
+        {
+            play.Do("key Alpha1");
+            Assert.Equal(300, (int)PlayerData.instance.playerGold);
+            play.Do("tap MainUIPanel.playButton");
+            Scenes.RunUntilLoaded();
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
+
+            play.Restart();
+            Assert.Equal(300, (int)PlayerData.instance.playerGold);
+            Assert.False(PlayerData.instance.isFirstTimer);
+        }
+    }
+
+    [Fact]
+    public void TheBackKeyClosesAPanelAndOnTheMenuAsksBeforeQuitting()
+    {
+        using (Play play = Play.Returning())
+        {
+            play.Do("tap MainUIPanel.achievementButton");
+            Assert.Equal(UIPanelType.ACHIEVEMENT, UIManager.instance.curActivePanel.panelType);
+            play.Do("key Escape");
+            Assert.Equal(UIPanelType.MAIN, UIManager.instance.curActivePanel.panelType);
+
+            play.Do("key Escape");
+            Assert.Contains("Are you sure?", Services.NativeDialog.Pending);
+            play.Do("answer cancel");
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            play.Do("key Escape");
+            play.Do("answer ok");
+            play.Do("wait 2");
+            Assert.Equal("Quit", SceneManager.GetActiveScene().name);
+            Assert.True(Engine.QuitRequested);
+            Assert.Contains("[Analytics] player_quit", play.Log);
+        }
+    }
+
+    [Fact]
+    public void TheMenuButtonsOpenTheirPanels()
+    {
+        using (Play play = Play.Returning())
+        {
+            foreach (string button in new[] { "storeButton", "characterButton", "settingButton", "achievementButton" })
+            {
+                play.Do("tap MainUIPanel." + button);
+                Assert.NotEqual(UIPanelType.MAIN, UIManager.instance.curActivePanel.panelType);
+                play.Do("key Escape");
+                Assert.Equal(UIPanelType.MAIN, UIManager.instance.curActivePanel.panelType);
+            }
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void GachaSpendsGoldOnANewCharacterThatIsSavedAndShared()
+    {
+        using (Play play = Play.Returning())
+        {
+            TutorialDataHolder.instance.free_money_tutorial = true;
+            play.Do("key Alpha1");
+            play.Do("tap MainUIPanel.characterButton");
+            play.Do("tap CharacterUIPanel.purchaseButton");
+            Assert.Equal(UIPanelType.GACHA, UIManager.instance.curActivePanel.panelType);
+            Assert.Equal(100, (int)PlayerData.instance.playerGold);
+            play.Do("wait 2");
+            for (int i = 0; i < 3; i++)
+            {
+                play.Do("tap GachaUIPanel.goldenGachaButton");
+            }
+            play.Do("wait 3");
+            // The first character bought is always the dragon, and it becomes the main one.
+            Assert.True(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.DRAGON));
+            Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
+            play.Do("tap GachaUIPanel.shareButton");
+            Assert.Contains("[Share]", play.Log);
+            play.Do("tap GachaUIPanel.backButton");
+            play.Do("wait 1");
+            Assert.Equal(UIPanelType.CHARACTER, UIManager.instance.curActivePanel.panelType);
+
+            play.Restart();
+            Assert.True(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.DRAGON));
+            Assert.Equal(100, (int)PlayerData.instance.playerGold);
+        }
+    }
+
+    [Fact]
+    public void TappingAnOwnedCharacterMakesItTheMainOneAndTheMascotSwapsAtRandom()
+    {
+        using (Play play = Play.Returning())
+        {
+            CharacterDataHandler.instance.UnlockCharacter(CharacterID.DRAGON);
+            CharacterManager.instance.RefreshCharAvatars(null);
+            play.Do("tap MainUIPanel.characterButton");
+            play.Do("tap CharAvatarScript[" + (int)CharacterID.DRAGON + "]");
+            Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
+            Assert.Equal(CharacterID.DRAGON, PlayerPrefsHandler.GetLastChosenChar());
+            // A locked character only plays the miss sound.
+            play.Do("tap CharAvatarScript[" + (int)CharacterID.ORC + "]");
+            Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
+
+            play.Do("key Escape");
+            play.Do("tap MainUIPanel.dancingCharButton");
+            play.Do("wait 2");
+            Assert.Equal(CharacterID.CAVE_BOY, CharacterManager.instance.GetMainCharID());
+        }
+    }
+}
