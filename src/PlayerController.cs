@@ -222,6 +222,12 @@ public class PlayerController : MonoBehaviour
     {
         playerInControl = false;
         SoundManager.instance.PlaySFX(AudioID.PASS_LEVEL_01);
+        // A tutorial step still running when its board is cleared moves on: the basic tutorial's
+        // first board has three guided paths, and its fourth message hands over to BASIC_2.
+        if (TutorialManager.instance.runningTutorial)
+        {
+            TutorialManager.instance.UpdateTutorial();
+        }
         LevelManager.instance.ClearedCurrentLevel();
         int column = _curNode.mCol_Index;
         Leave(_curNode);
