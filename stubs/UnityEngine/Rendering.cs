@@ -95,7 +95,8 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        private Vector3[] m_Positions = new Vector3[0];
+        // A new line renderer holds two positions, as in Unity.
+        private Vector3[] m_Positions = new Vector3[2];
 
         public int numPositions
         {
