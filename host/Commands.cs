@@ -16,7 +16,7 @@ public static class Commands
     /// <summary>Game seconds that pass after a tap, key or drag, so its animation plays out.</summary>
     public const float Settle = 1f;
 
-    public const string Help = "commands: tap <Type>[<n>].<field>[<i>] | tap <Type>[<n>] | key <Escape|Space|Alpha1|Alpha2|LeftShift> | "
+    public const string Help = "commands: tap <Type>[<n>].<field>[<i>] | tap <Type>[<n>] | tap <object> | key <Escape|Space|Alpha1|Alpha2|LeftShift> | "
         + "drag <row,col> <row,col> ... | focus <on|off> | answer <ok|cancel> | wait <seconds> | show | quit";
 
     /// <summary>Runs one command line and returns what to print.</summary>
@@ -73,7 +73,7 @@ public static class Commands
     /// <summary>
     /// Finds what a command names: "Type.field" (the object a field of the first active Type
     /// holds), "Type[n].field" (of the n-th active one), "Type.field[i]" (the i-th of a list
-    /// field) or "Type[n]" (that component's object).
+    /// field), "Type[n]" (that component's object) or, failing those, an active object's name.
     /// </summary>
     public static GameObject Target(string name)
     {
@@ -92,6 +92,11 @@ public static class Commands
             typeName = typeName.Substring(0, bracket);
         }
         Component owner = Find(typeName, index);
+        if (owner == null && field == null && GameObject.Find(typeName) != null)
+        {
+            // A button bound in the inspector to a script's handler is named after the handler.
+            return GameObject.Find(typeName);
+        }
         if (owner == null)
         {
             throw new ArgumentException("no active " + typeName + "[" + index + "] on screen");
@@ -160,15 +165,28 @@ public static class Commands
         PointerEventData data = new PointerEventData(null);
         foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>())
         {
-            h.OnPointerDown(data);
+            Send(() => h.OnPointerDown(data));
         }
         foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>())
         {
-            h.OnPointerUp(data);
+            Send(() => h.OnPointerUp(data));
         }
         foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>())
         {
-            h.OnPointerClick(data);
+            Send(() => h.OnPointerClick(data));
+        }
+    }
+
+    /// <summary>A handler that throws is logged, as the EventSystem does, and the rest still run.</summary>
+    static void Send(Action handler)
+    {
+        try
+        {
+            handler();
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
         }
     }
 

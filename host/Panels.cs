@@ -44,6 +44,7 @@ public static partial class Scenes
         Wiring.Count(gacha, "gachaSprites", 3);
 
         FragmentUnlockUIPanel fragment = Panel<FragmentUnlockUIPanel>(canvas, UIPanelType.FRAGMENT_UNLOCK);
+        fragment.goldenIdolRect.gameObject.AddComponent<Image>();
         Wiring.Count(fragment, "starImages", StarCount);
         Wiring.Count(fragment, "fragmentObjects", 5);
         foreach (RectTransform piece in fragment.fragmentObjects)

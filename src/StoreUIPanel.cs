@@ -32,6 +32,12 @@ public class StoreUIPanel : UIPanel
         base.OpenPanel();
         EnableInput();
         PlayOpenAnimation();
+        // Packs paid for but not yet received are given when the store opens; the gold animation
+        // takes the next one when it ends.
+        if (IAPManager.instance.StillHaveConsumables())
+        {
+            IAPManager.instance.ConsumeConsumables();
+        }
     }
 
     public override void ClosePanel(Action callback = null)

@@ -7,6 +7,15 @@ using Xunit;
 /// <summary>The main menu's jobs, played from the start as the host plays them.</summary>
 public class MenuTests
 {
+    /// <summary>Taps the roster tile of a character.</summary>
+    static void TapCharacter(CharacterID id)
+    {
+        CharAvatarScript tile = Play.All<CharAvatarScript>().Find(a => ((CharacterData)Wiring.Get(a, "_myCharData")).mCharID == id);
+        Assert.True(tile != null, id + " has no tile");
+        Commands.Tap(tile.gameObject);
+        Engine.RunSeconds(Commands.Settle);
+    }
+
     [Fact]
     public void BootLoadsTheSaveBuildsRosterAndAchievementsAndShowsTheMenu()
     {
@@ -119,17 +128,80 @@ public class MenuTests
             CharacterDataHandler.instance.UnlockCharacter(CharacterID.DRAGON);
             CharacterManager.instance.RefreshCharAvatars(null);
             play.Do("tap MainUIPanel.characterButton");
-            play.Do("tap CharAvatarScript[" + (int)CharacterID.DRAGON + "]");
+            TapCharacter(CharacterID.DRAGON);
             Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
             Assert.Equal(CharacterID.DRAGON, PlayerPrefsHandler.GetLastChosenChar());
             // A locked character only plays the miss sound.
-            play.Do("tap CharAvatarScript[" + (int)CharacterID.ORC + "]");
+            TapCharacter(CharacterID.ORC);
             Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
 
             play.Do("key Escape");
             play.Do("tap MainUIPanel.dancingCharButton");
             play.Do("wait 2");
             Assert.Equal(CharacterID.CAVE_BOY, CharacterManager.instance.GetMainCharID());
+        }
+    }
+
+    [Fact]
+    public void FragmentsUnlockTheirCharacterAndSharingOfflineAsksForAConnection()
+    {
+        using (Play play = Play.Returning())
+        {
+            PlayerData.instance.SetFragmentCount(FRAGMENT_ID.BEAR_FRAGMENT, 6);
+            CharacterManager.instance.RefreshCharAvatars(null);
+            play.Do("tap MainUIPanel.characterButton");
+            TapCharacter(CharacterID.BEAR);
+            Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+            Assert.Equal(UIPanelType.FRAGMENT_UNLOCK, UIManager.instance.curActivePanel.panelType);
+            play.Do("wait 6");
+            Assert.True(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.BEAR));
+            Assert.Equal(1, PlayerData.instance.GetFragmentCount(FRAGMENT_ID.BEAR_FRAGMENT));
+
+            Environment.SetEnvironmentVariable("GAME_ONLINE", "0");
+            Assert.Contains("INTERNET", play.Do("tap FragmentUnlockUIPanel.shareButton"));
+            Assert.True(UIManager.instance.havePrompt);
+            play.Do("key Escape");
+            Assert.False(UIManager.instance.havePrompt);
+        }
+    }
+
+    [Fact]
+    public void TheAdBirdPaysItsRewardForAWatchedAd()
+    {
+        using (Play play = Play.Returning())
+        {
+            PlayerData.instance.playCount = 3;
+            play.Do("key Space");
+            Assert.Contains("[Analytics] bird_shown", play.Log);
+            play.Do("tap MainManager.adBird");
+            Assert.Equal(UIPanelType.WATCH_AD, UIManager.instance.curActivePanel.panelType);
+            int reward = (int)((WatchAdPanel)UIManager.instance.GetUIPanel(UIPanelType.WATCH_AD)).rewardAmount;
+            Assert.InRange(reward, 10, 19);
+            play.Do("tap WatchAdPanel.watchAdButton");
+            Assert.Equal(reward, (int)PlayerData.instance.playerGold);
+            Assert.Equal(1, AchievementController.instance.GetProgressForAchievement(AchievementType.WATCH_ADS));
+            Assert.Equal(UIPanelType.MAIN, UIManager.instance.curActivePanel.panelType);
+        }
+    }
+
+    [Fact]
+    public void BuyingGoldIsRefusedAsUnpaidAndAPaidPackWaitingAtLaunchIsRedeemedFromTheStore()
+    {
+        using (Play play = Play.Returning())
+        {
+            play.Do("tap MainUIPanel.storeButton");
+            Assert.Contains("Purchase cancelled.", play.Do("tap StoreUIPanel.packButtons[0]"));
+            Assert.Equal(0, (int)PlayerData.instance.playerGold);
+
+            // A pack paid for but never consumed (the app closed mid-purchase) waits in the store.
+            Services.Store.ApproveNextPurchase();
+            Services.Store.Purchase("com.evmevan.caveboygo.gold1", "");
+            play.Restart();
+            Assert.Contains("Thank you for your purchase!", play.Do("show"));
+            play.Do("key Escape");
+            play.Do("tap MainUIPanel.storeButton");
+            play.Do("wait 4");
+            Assert.Equal(IAPManager.playerGoldGain[1], (int)PlayerData.instance.playerGold);
         }
     }
 }

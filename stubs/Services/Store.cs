@@ -1,8 +1,11 @@
 // Stand-in for the app store's billing: it answers unpaid. Every purchase fails as cancelled,
 // unless a test has called ApproveNextPurchase, which lets exactly the next purchase through;
-// nothing else (no key, no setting) does. A bought item stays owned until it is consumed, and a
-// restore returns what is owned. Nothing is kept between runs.
+// nothing else (no key, no setting) does. A bought item stays owned until it is consumed, across
+// runs as the store's account does (a file in the save folder), and a restore returns what is
+// owned.
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Services
@@ -10,15 +13,29 @@ namespace Services
     public static class Store
     {
         static int approved;
-        static readonly List<string> owned = new List<string>();
 
         static Store()
         {
-            Engine.Cleared += () =>
+            Engine.Cleared += () => approved = 0;
+        }
+
+        static string FilePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "store.json"); }
+        }
+
+        static List<string> owned
+        {
+            get
             {
-                approved = 0;
-                owned.Clear();
-            };
+                return File.Exists(FilePath)
+                    ? JsonConvert.DeserializeObject<List<string>>(File.ReadAllText(FilePath)) : new List<string>();
+            }
+            set
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+                File.WriteAllText(FilePath, JsonConvert.SerializeObject(value));
+            }
         }
 
         /// <summary>For tests only: the next purchase is paid.</summary>
@@ -37,18 +54,21 @@ namespace Services
                 return null;
             }
             approved--;
-            owned.Add(productId);
+            owned = new List<string>(owned) { productId };
             return "T" + System.Guid.NewGuid().ToString("N");
         }
 
         public static bool Consume(string productId)
         {
-            return owned.Remove(productId);
+            List<string> items = owned;
+            bool removed = items.Remove(productId);
+            owned = items;
+            return removed;
         }
 
         public static List<string> Owned()
         {
-            return new List<string>(owned);
+            return owned;
         }
     }
 }
