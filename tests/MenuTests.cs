@@ -204,4 +204,74 @@ public class MenuTests
             Assert.Equal(IAPManager.playerGoldGain[1], (int)PlayerData.instance.playerGold);
         }
     }
+
+    [Fact]
+    public void SettingsMuteSoundFollowPaysOnceSwitchLanguageAndShowCredits()
+    {
+        using (Play play = Play.Returning())
+        {
+            play.Do("tap MainUIPanel.settingButton");
+            Assert.Contains("SFX OFF", play.Do("tap SettingUIPanel.sfxButton"));
+            Assert.True(SoundManager.instance.sfxSource.mute);
+
+            play.Do("tap SettingUIPanel.followButton");
+            play.Do("tap FollowUIPanel.fbButton");
+            play.Do("tap FollowUIPanel.fbButton");
+            Assert.Equal(20, (int)PlayerData.instance.playerGold);
+            Assert.Contains("OpenURL: https://www.facebook.com/", play.Log);
+            play.Do("key Escape");
+
+            play.Do("tap SettingUIPanel.languageButton");
+            play.Do("tap LanguageUIPanel.italianButton");
+            Assert.Contains("IMPOSTAZIONI", play.Do("key Escape"));
+
+            Assert.Contains("v.1.0.0", play.Do("tap SettingUIPanel.creditButton"));
+            play.Do("key Escape");
+            play.Do("key Escape");
+            Assert.Equal(UIPanelType.MAIN, UIManager.instance.curActivePanel.panelType);
+
+            play.Restart();
+            Assert.True(SoundManager.instance.sfxSource.mute);
+            Assert.Contains("GIOCA", play.Do("show"));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void AReachedAchievementTierIsReportedAndItsGoldCollected()
+    {
+        using (Play play = Play.Returning())
+        {
+            AchievementController.instance.mAchievementList[AchievementType.PLAY_COUNT].mProgress = 10;
+            AchievementController.instance.UpdateAchievements();
+            Assert.Equal(1, AchievementController.instance.GetAchievementLevel(AchievementType.PLAY_COUNT));
+            // The tier is reported to the platform, which keeps it for the signed-in player.
+            Assert.Contains("<achievement_beginner_playboy_id>", File.ReadAllText(Path.Combine(play.SaveDir, "social_local-player.json")));
+            Assert.True(AchievementController.instance.CheckForCompletedAchievement());
+
+            play.Do("tap MainUIPanel.achievementButton");
+            AchievementPanelScript row = Play.All<AchievementPanelScript>().Find(r => r.collectButton.gameObject.activeInHierarchy);
+            Commands.Tap(row.collectButton.gameObject);
+            Assert.Equal(20, (int)PlayerData.instance.playerGold);
+            Assert.Equal(1, AchievementController.instance.GetAchievementCollectionState(AchievementType.PLAY_COUNT));
+            // The claim is saved when the panel closes.
+            play.Do("key Escape");
+            play.Restart();
+            Assert.Equal(20, (int)PlayerData.instance.playerGold);
+        }
+    }
+
+    [Fact]
+    public void ThePurchaseDemoScreenInitialisesQueriesAndIsRefusedAPurchase()
+    {
+        using (Play play = new Play(Scenes.IAPDemo))
+        {
+            play.Do("tap OnInitClicked");
+            play.Do("tap OnQueryInventoryClicked");
+            string screen = play.Do("tap OnBuyItemClicked");
+            Assert.Contains("[Store]", play.Log);
+            Assert.Contains("cancelled", play.Log);
+            Assert.Empty(Engine.Errors);
+        }
+    }
 }

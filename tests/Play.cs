@@ -53,9 +53,13 @@ public class Play : IDisposable
         return found;
     }
 
-    /// <summary>Closes the game and starts it again on the same save folder.</summary>
+    /// <summary>Closes the game (the player keeps the prefs) and starts it again on the same save folder.</summary>
     public void Restart(string scene = Scenes.MainMenu)
     {
+        if (PlayerData.instance != null)
+        {
+            PlayerPrefs.Save();
+        }
         Engine.Reset();
         PlayerPrefs.Reload();
         SaveDataManager.DestroyInstance();
