@@ -274,4 +274,77 @@ public class MenuTests
             Assert.Empty(Engine.Errors);
         }
     }
+
+    /// <summary>A save of this player with one more character (the dragon) and the given gold.</summary>
+    static string SaveWithDragon(int gold)
+    {
+        CharacterDataHandler.instance.UnlockCharacter(CharacterID.DRAGON);
+        CharacterDataHandler.instance.mCharactersUnlocked++;
+        PlayerData.instance.playerGold = gold;
+        return SaveDataManager.Instance.SaveGame();
+    }
+
+    static void WriteCloud(Play play, string user, string save)
+    {
+        string folder = Path.Combine(play.SaveDir, "cloud", user);
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "Cloud_Key"), save);
+    }
+
+    [Fact]
+    public void SignInTakesTheCloudSaveWhenItHasMoreCharacters()
+    {
+        using (Play play = new Play())
+        {
+            string cloud = SaveWithDragon(50);
+            SaveDataManager.Instance.ClearSaveData();
+            play.Restart();
+            WriteCloud(play, "local-player", cloud);
+            play.Restart();
+            Assert.True(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.DRAGON));
+            Assert.Equal(50, (int)PlayerData.instance.playerGold);
+        }
+    }
+
+    [Fact]
+    public void ASaveChangedOnAnotherDeviceIsSyncedThroughTheCloudSyncScene()
+    {
+        using (Play play = new Play())
+        {
+            string cloud = SaveWithDragon(70);
+            play.Restart();
+            Assert.Equal(70, (int)PlayerData.instance.playerGold);
+            PlayerData.instance.playerGold = 90;
+            WriteCloud(play, "local-player", cloud.Replace("\\\"mGold\\\":70", "\\\"mGold\\\":500"));
+            // The change is seen within a second, and the sync prompt then takes the game there.
+            play.Do("wait 3");
+            Assert.Equal("CloudSync", SceneManager.GetActiveScene().name);
+            Scenes.RunUntilLoaded();
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Assert.Equal(500, (int)PlayerData.instance.playerGold);
+        }
+    }
+
+    [Fact]
+    public void SigningInAsAnotherPlayerTakesThatPlayersCloudSave()
+    {
+        using (Play play = new Play())
+        {
+            Environment.SetEnvironmentVariable("GAME_USER_ID", "second-player");
+            try
+            {
+                WriteCloud(play, "second-player", SaveWithDragon(40));
+                CharacterDataHandler.instance.mCharactersUnlocked = 1;
+                PlayerData.instance.playerGold = 0;
+                SaveDataManager.Instance.SaveGame();
+                play.Restart();
+                Assert.Equal("second-player", Social.localUser.id);
+                Assert.Equal(40, (int)PlayerData.instance.playerGold);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_USER_ID", null);
+            }
+        }
+    }
 }
