@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -192,6 +195,16 @@ public class MenuTests
             play.Do("tap MainUIPanel.storeButton");
             Assert.Contains("Purchase cancelled.", play.Do("tap StoreUIPanel.packButtons[0]"));
             Assert.Equal(0, (int)PlayerData.instance.playerGold);
+            play.Do("key Escape");
+
+            // Only a test's own call lets a purchase through: the pack's gold is added and shown.
+            Services.Store.ApproveNextPurchase();
+            play.Do("tap StoreUIPanel.packButtons[2]");
+            Assert.True(UIManager.instance.isShowingPurchase);
+            play.Do("wait 4");
+            Assert.Equal(IAPManager.playerGoldGain[3], (int)PlayerData.instance.playerGold);
+            Assert.False(UIManager.instance.isShowingPurchase);
+            play.Do("key Escape");
 
             // A pack paid for but never consumed (the app closed mid-purchase) waits in the store.
             Services.Store.ApproveNextPurchase();
@@ -201,7 +214,7 @@ public class MenuTests
             play.Do("key Escape");
             play.Do("tap MainUIPanel.storeButton");
             play.Do("wait 4");
-            Assert.Equal(IAPManager.playerGoldGain[1], (int)PlayerData.instance.playerGold);
+            Assert.Equal(IAPManager.playerGoldGain[3] + IAPManager.playerGoldGain[1], (int)PlayerData.instance.playerGold);
         }
     }
 
@@ -303,6 +316,33 @@ public class MenuTests
             play.Restart();
             Assert.True(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.DRAGON));
             Assert.Equal(50, (int)PlayerData.instance.playerGold);
+        }
+    }
+
+    [Fact]
+    public void TheCloudSaveWinsWithMoreCharacters_ThenWithMoreGold()
+    {
+        using (Play play = new Play())
+        {
+            CharacterDataHandler.instance.mCharactersUnlocked = 3;
+            PlayerData.instance.playerGold = 500;
+            // What the cloud load answers after a sign-in to the same account (MainManager.ConnectCallback).
+            MethodInfo loadCloudCallback = typeof(MainManager).GetMethod("loadCloudCallback", BindingFlags.Instance | BindingFlags.NonPublic);
+            Func<int, int, bool> cloudTaken = (characters, gold) =>
+            {
+                SaveDataManager.Instance.ClearSaveData();
+                string cloud = JsonConvert.SerializeObject(new Dictionary<string, string>
+                {
+                    { "Character_SaveData", JsonConvert.SerializeObject(new CharacterSaveData { mCharUnlocked = characters }) },
+                    { "Player_SaveData", JsonConvert.SerializeObject(new PlayerSaveData { mGold = gold }) }
+                });
+                loadCloudCallback.Invoke(MainManager.instance, new object[] { GSCode.SUCCESS, cloud });
+                return SaveDataManager.Instance.GetSaveData() == cloud;
+            };
+            Assert.True(cloudTaken(4, 0));
+            Assert.False(cloudTaken(2, 9999));
+            Assert.True(cloudTaken(3, 501));
+            Assert.False(cloudTaken(3, 500));
         }
     }
 
