@@ -58,6 +58,8 @@ public class PlayerController : MonoBehaviour
         }
         if (Input.GetMouseButtonDown(0) && NodeUnderPointer() == _curNode)
         {
+            // A drag cut short (play paused or a tutorial shown before the finger lifted) leaves
+            // its tiles traced; a new drag starts afresh.
             ClearPathForHint();
             _dragging = true;
             _pointedNode = _curNode;
@@ -232,6 +234,8 @@ public class PlayerController : MonoBehaviour
         int column = _curNode.mCol_Index;
         Leave(_curNode);
         _curNode = null;
+        _chosenNodes.Clear();
+        _dragging = false;
         NodeManager.instance.ChangeBoard();
         NodeScript nextStart = NodeManager.instance.GetNodeUnderPointer(0, column);
         characterObject.transform.DOMove(PlaceOn(nextStart) + Vector3.down * NodePreData.nodeBoardGap,

@@ -76,6 +76,30 @@ public class BoardTests
         Assert.Equal(level + 1, (int)LevelManager.instance.curLevel);
     }
 
+    /// <summary>A tile of the board in play holding a pickup of this kind, or null.</summary>
+    static NodeScript Holding<T>()
+    {
+        for (int tile = 0; tile < 49; tile++)
+        {
+            NodeScript node = NodeManager.instance.GetNodeUnderPointer(tile / 7, tile % 7);
+            if (Wiring.Get(node, "collectableObj") is T)
+            {
+                return node;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>Clears boards until the board in play is one the test needs.</summary>
+    static void PlayUntil(Play play, Func<bool> wanted)
+    {
+        for (int level = 1; level < 12 && !wanted(); level++)
+        {
+            ClearBoard(play);
+        }
+        Assert.True(wanted(), BoardText.Render());
+    }
+
     [Fact]
     public void ATracedPathToTheExitClearsTheLevelAndScoresLevelTimesSecondsLeft()
     {
@@ -129,30 +153,6 @@ public class BoardTests
             Assert.Equal(1, (int)LevelManager.instance.goldCoinsEarned);
             Assert.Empty(Engine.Errors);
         }
-    }
-
-    /// <summary>A tile of the board in play holding a pickup of this kind, or null.</summary>
-    static NodeScript Holding<T>()
-    {
-        for (int tile = 0; tile < 49; tile++)
-        {
-            NodeScript node = NodeManager.instance.GetNodeUnderPointer(tile / 7, tile % 7);
-            if (Wiring.Get(node, "collectableObj") is T)
-            {
-                return node;
-            }
-        }
-        return null;
-    }
-
-    /// <summary>Clears boards until the board in play is one the test needs.</summary>
-    static void PlayUntil(Play play, Func<bool> wanted)
-    {
-        for (int level = 1; level < 12 && !wanted(); level++)
-        {
-            ClearBoard(play);
-        }
-        Assert.True(wanted(), BoardText.Render());
     }
 
     [Fact]
