@@ -56,23 +56,54 @@ public class BoardTests
         throw new InvalidOperationException("no way to the goal:\n" + BoardText.Render());
     }
 
-    /// <summary>Walks to the key, which flies to the exit and opens it.</summary>
-    static void TakeKey(Play play)
+    /// <summary>Lowers a tutorial that holds play (the ghosts wait for it too).</summary>
+    static void LowerTutorial(Play play)
     {
-        play.Do(DragTo(n => n == Holding<KeyScript>()));
+        if (TutorialManager.instance.isTutorialBlocking)
+        {
+            play.Do("tap TutorialUIPanel.tutorialPanelButton");
+        }
+    }
+
+    /// <summary>Drags to the nearest goal tile and lets the walk end.</summary>
+    static void Walk(Play play, Func<NodeScript, bool> goal)
+    {
+        LowerTutorial(play);
+        play.Do(DragTo(goal));
         play.Do("wait 1");
     }
 
-    /// <summary>Walks to the exit, fetching the key first where the exit is locked by one.</summary>
+    /// <summary>Walks up to the ghosts until every one of the board's ghosts is struck.</summary>
+    static void StrikeGhosts(Play play)
+    {
+        LowerTutorial(play);
+        for (int tries = 0; tries < 20 && Here().myNodeController.IsEndNodeLocked(); tries++)
+        {
+            EnemyScript ghost = Play.All<EnemyScript>().FirstOrDefault(g => g.gameObject.activeInHierarchy && g.canBeAttacked);
+            if (ghost == null)
+            {
+                play.Do("wait 0.5");
+                continue;
+            }
+            Walk(play, n => !n.IsEndNode() && (n == ghost.curNode || n.IsConnected(ghost.curNode)));
+        }
+    }
+
+    /// <summary>Walks to the exit, first fetching the key or striking the ghosts that lock it.</summary>
     static void ClearBoard(Play play)
     {
         int level = LevelManager.instance.curLevel;
-        if (Here().myNodeController.mBoardType == BoardObstacleType.KEY && Here().myNodeController.IsEndNodeLocked())
+        NodeController board = Here().myNodeController;
+        if (board.IsEndNodeLocked() && board.mBoardType == BoardObstacleType.KEY)
         {
-            TakeKey(play);
+            Walk(play, n => n == Holding<KeyScript>());
         }
-        play.Do(DragTo(n => n.IsEndNode()));
-        play.Do("wait 2");
+        else if (board.IsEndNodeLocked())
+        {
+            StrikeGhosts(play);
+        }
+        Walk(play, n => n.IsEndNode());
+        play.Do("wait 1");
         Assert.Equal(level + 1, (int)LevelManager.instance.curLevel);
     }
 
@@ -148,8 +179,7 @@ public class BoardTests
         using (Play play = StartGame())
         {
             PlayUntil(play, () => Holding<CoinScript>() != null);
-            play.Do(DragTo(n => n == Holding<CoinScript>()));
-            play.Do("wait 1");
+            Walk(play, n => n == Holding<CoinScript>());
             Assert.Equal(1, (int)LevelManager.instance.goldCoinsEarned);
             Assert.Empty(Engine.Errors);
         }
@@ -163,7 +193,7 @@ public class BoardTests
             PlayUntil(play, () => Here().myNodeController.mBoardType == BoardObstacleType.KEY);
             NodeController board = Here().myNodeController;
             Assert.True(board.IsEndNodeLocked());
-            TakeKey(play);
+            Walk(play, n => n == Holding<KeyScript>());
             Assert.Equal(1, LevelManager.instance.keysPickedUp);
             Assert.False(board.IsEndNodeLocked());
             ClearBoard(play);
@@ -179,13 +209,7 @@ public class BoardTests
             PlayUntil(play, () => Here().myNodeController.mBoardType == BoardObstacleType.GHOST);
             NodeController board = Here().myNodeController;
             Assert.True(board.IsEndNodeLocked());
-            // The ghost tutorial, where it shows, stops play until it is lowered.
-            play.Do("tap TutorialUIPanel.tutorialPanelButton");
-            for (int tries = 0; tries < 20 && board.IsEndNodeLocked(); tries++)
-            {
-                EnemyScript ghost = Play.All<EnemyScript>().FirstOrDefault(g => g.gameObject.activeInHierarchy && g.canBeAttacked);
-                play.Do(ghost == null ? "wait 0.5" : DragTo(n => !n.IsEndNode() && (n == ghost.curNode || n.IsConnected(ghost.curNode))));
-            }
+            StrikeGhosts(play);
             Assert.False(board.IsEndNodeLocked());
             Assert.True(LevelManager.instance.ghostKilled > 0);
             ClearBoard(play);
