@@ -357,7 +357,10 @@ public class MenuTests
             PlayerData.instance.playerGold = 90;
             WriteCloud(play, "local-player", cloud.Replace("\\\"mGold\\\":70", "\\\"mGold\\\":500"));
             // The change is seen within a second, and the sync prompt then takes the game there.
-            play.Do("wait 3");
+            for (int i = 0; i < 20 && SceneManager.GetActiveScene().name != "CloudSync"; i++)
+            {
+                play.Do("wait 0.25");
+            }
             Assert.Equal("CloudSync", SceneManager.GetActiveScene().name);
             Scenes.RunUntilLoaded();
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
