@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// The screen as text: the scene, the open panel, a dialog that waits for an answer, the board
-/// in play, and the text of every label on screen, grouped by the panel that holds it.
+/// in play, and the text of every label on screen (rich-text tags left out), grouped by the panel
+/// that holds it.
 /// </summary>
 public static class ScreenText
 {
@@ -49,7 +51,7 @@ public static class ScreenText
                 group = owner;
                 text.AppendLine().Append("[").Append(owner).Append("]");
             }
-            text.Append(" ").Append(go.name).Append(": ").Append(label.Replace("\n", " / ")).Append(" |");
+            text.Append(" ").Append(go.name).Append(": ").Append(Regex.Replace(label, "<[^>]*>", "").Replace("\n", " / ")).Append(" |");
         }
         return text.AppendLine().ToString();
     }
