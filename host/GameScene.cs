@@ -215,7 +215,9 @@ public static partial class Scenes
         Listed(over, UIPanelType.GAME_OVER);
 
         TutorialUIPanel tutorial = Unfilled<TutorialUIPanel>(canvas);
-        GameObject freeHint = Wiring.UI("freeHintButton", tutorial.transform, typeof(Image), typeof(SCButton));
+        // The free-elixir button shows while the tutorial panel is still hidden (TutorialUIPanel
+        // OpenPanel, ELIXIR), so it sits beside the panel, not in it.
+        GameObject freeHint = Wiring.UI("freeHintButton", canvas, typeof(Image), typeof(SCButton));
         tutorial.freeHintButton = Wiring.Add<FreeHintTutorial>(freeHint);
         freeHint.SetActive(false);
         Listed(tutorial, UIPanelType.TUTORIAL);
