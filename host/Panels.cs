@@ -66,10 +66,11 @@ public static partial class Scenes
         manager.purchaseGoldUI = purchase;
     }
 
-    /// <summary>The ad bird that flies over a panel and pays gold for an ad.</summary>
+    /// <summary>The ad bird that flies over a panel and pays gold for an ad; hidden until it is sent off.</summary>
     static AdBirdScript AdBird(Transform parent)
     {
         GameObject bird = Wiring.UI("AdBird", parent, typeof(Image), typeof(SCButton));
+        bird.SetActive(false);
         AdBirdScript script = bird.AddComponent<AdBirdScript>();
         script.myBirdRect = (RectTransform)bird.transform;
         script.adBirdParticle = Wiring.UI<AdBirdParticle>("adBirdParticle", bird.transform);
