@@ -164,10 +164,10 @@ public class GameOverUIPanel : UIPanel
 
             endGameTreassureBoxObject.SetActive(false);
 
-            // The ad bird appears only after more than 4 plays, once the free money tutorial flag
-            // is off, and only after nextBirdTime has passed; RefreshBirdTime pushes that time
+            // The ad bird appears only after more than 4 plays, once the free money tutorial is
+            // done, and only after nextBirdTime has passed; RefreshBirdTime pushes that time
             // forward so it is not shown again at once.
-            if(DateTime.Now > PlayerData.instance.nextBirdTime && PlayerData.instance.playCount > 4 && !TutorialDataHolder.instance.free_money_tutorial)
+            if(DateTime.Now > PlayerData.instance.nextBirdTime && PlayerData.instance.playCount > 4 && TutorialDataHolder.instance.free_money_tutorial)
             {
                 PlayerData.instance.RefreshBirdTime();
                 adBird.SetUpAdBird();
@@ -551,7 +551,7 @@ public class GameOverUIPanel : UIPanel
             PlayLowerPanelAnimation();
         }
 
-        if (DateTime.Now > PlayerData.instance.nextBirdTime && PlayerData.instance.playCount > 4 && !TutorialDataHolder.instance.free_money_tutorial)
+        if (DateTime.Now > PlayerData.instance.nextBirdTime && PlayerData.instance.playCount > 4 && TutorialDataHolder.instance.free_money_tutorial)
         {
             PlayerData.instance.RefreshBirdTime();
             adBird.SetUpAdBird();
