@@ -7,8 +7,11 @@ using Xunit;
 /// <summary>The board's jobs, played from the menu's Play button with the host's drag.</summary>
 public class BoardTests
 {
-    /// <summary>Starts a game; tutorials seen before are set as done, so boards come at random.</summary>
-    static Play StartGame(bool tutorialsDone = true, int playCount = 0, int elixir = 0)
+    /// <summary>
+    /// Starts a game; tutorials seen before are set as done, so boards come at random. The setup
+    /// runs on the menu, before Play is tapped.
+    /// </summary>
+    internal static Play StartGame(bool tutorialsDone = true, int playCount = 0, int elixir = 0, Action setup = null)
     {
         Play play = Play.Returning();
         TutorialDataHolder.instance.basic_tutorial = tutorialsDone;
@@ -16,13 +19,17 @@ public class BoardTests
         TutorialDataHolder.instance.use_elixir_tutorial = true;
         PlayerData.instance.playCount = playCount;
         PlayerData.instance.playerElixir = elixir;
+        if (setup != null)
+        {
+            setup();
+        }
         play.Do("tap MainUIPanel.playButton");
         Scenes.RunUntilLoaded();
         play.Do("wait 3");
         return play;
     }
 
-    static NodeScript Here()
+    internal static NodeScript Here()
     {
         return (NodeScript)Wiring.Get(PlayerController.instance, "_curNode");
     }
@@ -66,7 +73,7 @@ public class BoardTests
     }
 
     /// <summary>Drags to the nearest goal tile and lets the walk end.</summary>
-    static void Walk(Play play, Func<NodeScript, bool> goal)
+    internal static void Walk(Play play, Func<NodeScript, bool> goal)
     {
         LowerTutorial(play);
         play.Do(DragTo(goal));
@@ -74,7 +81,7 @@ public class BoardTests
     }
 
     /// <summary>Walks up to the ghosts until every one of the board's ghosts is struck.</summary>
-    static void StrikeGhosts(Play play)
+    internal static void StrikeGhosts(Play play)
     {
         LowerTutorial(play);
         for (int tries = 0; tries < 20 && Here().myNodeController.IsEndNodeLocked(); tries++)
@@ -90,7 +97,7 @@ public class BoardTests
     }
 
     /// <summary>Walks to the exit, first fetching the key or striking the ghosts that lock it.</summary>
-    static void ClearBoard(Play play)
+    internal static void ClearBoard(Play play)
     {
         int level = LevelManager.instance.curLevel;
         NodeController board = Here().myNodeController;
@@ -108,7 +115,7 @@ public class BoardTests
     }
 
     /// <summary>A tile of the board in play holding a pickup of this kind, or null.</summary>
-    static NodeScript Holding<T>()
+    internal static NodeScript Holding<T>()
     {
         for (int tile = 0; tile < 49; tile++)
         {
@@ -122,7 +129,7 @@ public class BoardTests
     }
 
     /// <summary>Clears boards until the board in play is one the test needs.</summary>
-    static void PlayUntil(Play play, Func<bool> wanted)
+    internal static void PlayUntil(Play play, Func<bool> wanted)
     {
         for (int level = 1; level < 12 && !wanted(); level++)
         {
