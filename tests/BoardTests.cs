@@ -7,8 +7,11 @@ using Xunit;
 /// <summary>The board's jobs, played from the menu's Play button with the host's drag.</summary>
 public class BoardTests
 {
-    /// <summary>Starts a game; tutorials seen before are set as done, so boards come at random.</summary>
-    internal static Play StartGame(bool tutorialsDone = true, int playCount = 0, int elixir = 0)
+    /// <summary>
+    /// Starts a game; tutorials seen before are set as done, so boards come at random. The setup
+    /// runs on the menu, before Play is tapped.
+    /// </summary>
+    internal static Play StartGame(bool tutorialsDone = true, int playCount = 0, int elixir = 0, Action setup = null)
     {
         Play play = Play.Returning();
         TutorialDataHolder.instance.basic_tutorial = tutorialsDone;
@@ -16,6 +19,10 @@ public class BoardTests
         TutorialDataHolder.instance.use_elixir_tutorial = true;
         PlayerData.instance.playCount = playCount;
         PlayerData.instance.playerElixir = elixir;
+        if (setup != null)
+        {
+            setup();
+        }
         play.Do("tap MainUIPanel.playButton");
         Scenes.RunUntilLoaded();
         play.Do("wait 3");
@@ -90,7 +97,7 @@ public class BoardTests
     }
 
     /// <summary>Walks to the exit, first fetching the key or striking the ghosts that lock it.</summary>
-    static void ClearBoard(Play play)
+    internal static void ClearBoard(Play play)
     {
         int level = LevelManager.instance.curLevel;
         NodeController board = Here().myNodeController;
