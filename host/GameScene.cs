@@ -11,12 +11,21 @@ public static partial class Scenes
 
     const string TapHere = "<size=80%>TAP HERE";
 
+    /// <summary>The Game scene's prefabs, which go with the scene.</summary>
+    static Transform gamePrefabs;
+
+    static GameObject GamePrefab(string name, bool ui)
+    {
+        return Wiring.Prefab(name, ui, gamePrefabs);
+    }
+
     /// <summary>
     /// The Game scene: the two boards and what plays on them, the player and the HUD with the
     /// game's panels. It needs the kept objects the menu makes.
     /// </summary>
     static void BuildGame()
     {
+        gamePrefabs = Wiring.PrefabHolder();
         Camera camera = Wiring.Obj("Main Camera", null).AddComponent<Camera>();
         camera.transform.position = new Vector3(0f, 0f, -10f);
         camera.orthographicSize = 5.5f;
@@ -51,7 +60,7 @@ public static partial class Scenes
         {
             set.ghostPrefab = ghost.gameObject;
             set.bigGhostPrefab = bigGhost.gameObject;
-            set.tileSetParticle = Wiring.Prefab(set.tileSetName + "Particle", false);
+            set.tileSetParticle = GamePrefab(set.tileSetName + "Particle", false);
             set.tileSetParticle.AddComponent<ParticleSystem>();
         }
         GameObject node = NodePrefab(pool.poolPrefabs[0].gameObject);
@@ -90,19 +99,19 @@ public static partial class Scenes
     /// <summary>A tile: its raised sprite with the route and hint pieces on it, and what it can hold.</summary>
     static GameObject NodePrefab(GameObject coin)
     {
-        GameObject node = Wiring.Prefab("Node", false);
+        GameObject node = GamePrefab("Node", false);
         NodeScript script = node.AddComponent<NodeScript>();
         script.myNode = Wiring.Obj("myNode", node.transform, typeof(SpriteRenderer));
         script.myPath = PathPiece("myPath", script.myNode.transform);
         script.hintPath = PathPiece("hintPath", script.myNode.transform);
         script.coinObjPrefab = coin;
 
-        GameObject key = Wiring.Prefab("Key", false);
+        GameObject key = GamePrefab("Key", false);
         key.AddComponent<SpriteRenderer>();
         Wiring.Add<KeyScript>(key);
         script.keyObjPrefab = key;
 
-        GameObject timer = Wiring.Prefab("ExtraTimer", false);
+        GameObject timer = GamePrefab("ExtraTimer", false);
         timer.AddComponent<SpriteRenderer>();
         ExtraTimerScript timerScript = timer.AddComponent<ExtraTimerScript>();
         timerScript.mySpecialParticles = Wiring.Obj("particles", timer.transform, typeof(ParticleSystem)).AddComponent<TargetParticles>();
@@ -110,7 +119,7 @@ public static partial class Scenes
         Wiring.Fill(timerScript);
         script.timerObjPrefab = timer;
 
-        GameObject treasure = Wiring.Prefab("BigTreasure", false);
+        GameObject treasure = GamePrefab("BigTreasure", false);
         treasure.AddComponent<SpriteRenderer>();
         Wiring.Add<BigTressureScript>(treasure);
         script.bigTressurePrefab = treasure;
@@ -128,7 +137,7 @@ public static partial class Scenes
 
     static PoolableItem Pooled(string name, PoolObjectID id, params System.Type[] components)
     {
-        GameObject go = Wiring.Prefab(name, false);
+        GameObject go = GamePrefab(name, false);
         foreach (System.Type type in components)
         {
             go.AddComponent(type);
@@ -206,7 +215,7 @@ public static partial class Scenes
         over.adButtonRaycast = over.adButton.gameObject.AddComponent<GraphicRaycaster>();
         over.adBird = AdBird(over.transform);
         over.endGameTressureBox = ChestPrefab();
-        GameObject fragmentText = Wiring.Prefab("FragmentText", true);
+        GameObject fragmentText = GamePrefab("FragmentText", true);
         Wiring.Add<FragmentTextPanel>(fragmentText);
         over.fragmentTextPrefab = fragmentText;
         Wiring.Set(over, "goldRichTag", "<sprite=0>");
@@ -233,24 +242,21 @@ public static partial class Scenes
         Wiring.Set(ui.fragmentTut, "tapHereRichTag", TapHere);
 
         SharedPanels(canvas);
-        CharacterUIPanel character = (CharacterUIPanel)ui.GetUIPanel(UIPanelType.CHARACTER);
-        character.contentRect = character.charContent;
-        character.layoutGroup = character.charContent.gameObject.AddComponent<GridLayoutGroup>();
         Wiring.Fill(ui);
     }
 
     /// <summary>A chest shown after the game: a button that opens into gold, elixir and fragments.</summary>
     static GameObject ChestPrefab()
     {
-        GameObject chest = Wiring.Prefab("TreasureChest", true);
+        GameObject chest = GamePrefab("TreasureChest", true);
         chest.AddComponent<Image>();
         TreasureChestScript script = chest.AddComponent<TreasureChestScript>();
         script._myButton = chest.AddComponent<SCButton>();
         script.myParticle = chest.AddComponent<ParticleSystem>();
         script.goldPrefab = CoinUIPrefab();
-        script.elixirPrefab = Wiring.Prefab("ElixirUI", true);
+        script.elixirPrefab = GamePrefab("ElixirUI", true);
         script.elixirPrefab.AddComponent<Image>();
-        script.fragmentPrefab = Wiring.Prefab("FragmentUI", true);
+        script.fragmentPrefab = GamePrefab("FragmentUI", true);
         script.fragmentPrefab.AddComponent<Image>();
         script.fragmentPrefab.AddComponent<FragmentScript>();
         Wiring.Set(script, "scaleFactor", 1f);

@@ -78,10 +78,6 @@ public static partial class Scenes
         Label(main.settingButton, LanguageItemKeys.SETTINGS);
         SharedPanels(canvas);
 
-        CharacterUIPanel character = (CharacterUIPanel)manager.uiPanels.Find(p => p.panelType == UIPanelType.CHARACTER);
-        character.contentRect = character.charContent;
-        character.layoutGroup = character.charContent.gameObject.AddComponent<GridLayoutGroup>();
-
         AchievementUIPanel achievement = Panel<AchievementUIPanel>(canvas, UIPanelType.ACHIEVEMENT);
         achievement.contentRect = (RectTransform)achievement.contentTransform;
         achievement.vLayoutGroup = achievement.contentTransform.gameObject.AddComponent<VerticalLayoutGroup>();

@@ -37,6 +37,9 @@ public static partial class Scenes
 
         CharacterUIPanel character = Panel<CharacterUIPanel>(canvas, UIPanelType.CHARACTER);
         character.mainCharPanel = Wiring.UI<CharMainPanel>("mainCharPanel", character.transform);
+        // The roster's content is laid out and sized by the panel as one object.
+        character.contentRect = character.charContent;
+        character.layoutGroup = character.charContent.gameObject.AddComponent<GridLayoutGroup>();
         Wiring.Count(character.mainCharPanel, "starImageList", StarCount);
 
         GachaUIPanel gacha = Panel<GachaUIPanel>(canvas, UIPanelType.GACHA);
