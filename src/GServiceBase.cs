@@ -70,6 +70,8 @@ public class GServiceBase
 		
 		if (isLogined)
 		{
+			// The account may have changed since the last check, so it is compared again.
+			checkSameAccount();
 			if (_callback != null)
 				_callback(GSCode.SUCCESS);
 			

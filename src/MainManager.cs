@@ -190,8 +190,13 @@ public class MainManager : MonoBehaviour
             else
             {
 				SaveDataManager.Instance.ClearSaveData();
-                LoadingManager.instance.LoadScene(SceneType.MAIN_MENU, true);
-                Timing.RunCoroutine(PopulateAssets());
+                // The holders still hold the previous account's data: they go, and the menu,
+                // loaded anew without a save, makes new ones and boots a new game.
+                Destroy(PlayerData.instance.gameObject);
+                Destroy(CharacterDataHandler.instance.gameObject);
+                Destroy(AchievementController.instance.gameObject);
+                Destroy(TutorialDataHolder.instance.gameObject);
+                LoadingManager.instance.InstantLoadScene(SceneType.MAIN_MENU);
             }
         }
         else

@@ -382,7 +382,21 @@ public class MenuTests
                 SaveDataManager.Instance.SaveGame();
                 play.Restart();
                 Assert.Equal("second-player", Social.localUser.id);
+                Assert.Equal(UIPanelType.MAIN, UIManager.instance.curActivePanel.panelType);
                 Assert.Equal(40, (int)PlayerData.instance.playerGold);
+
+                // An account with no cloud save starts a new game, and the last player's save
+                // does not reach its slot.
+                Environment.SetEnvironmentVariable("GAME_USER_ID", "third-player");
+                play.Restart();
+                Assert.Equal(UIPanelType.MAIN, UIManager.instance.curActivePanel.panelType);
+                Assert.Equal(0, (int)PlayerData.instance.playerGold);
+                Assert.False(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.DRAGON));
+                Assert.True(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.CAVE_BOY));
+                play.Do("tap MainUIPanel.playButton");
+                Scenes.RunUntilLoaded();
+                Assert.Contains("\\\"mGold\\\":0,", File.ReadAllText(Path.Combine(play.SaveDir, "cloud", "third-player", "Cloud_Key")));
+                Assert.Empty(Engine.Errors);
             }
             finally
             {
