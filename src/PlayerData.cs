@@ -19,6 +19,12 @@ public class PlayerData : MonoBehaviour, ISaveGameData
 
     private Dictionary<FRAGMENT_ID, int> _fragments = new Dictionary<FRAGMENT_ID, int>();
 
+    /// <summary>
+    /// True until this device's own save is loaded: the prefs hold a character chosen since that
+    /// save, while a save loaded later in the run was taken from the cloud and brings its own.
+    /// </summary>
+    private bool _ownSaveToLoad;
+
     private void Awake()
     {
         if (instance != null)
@@ -30,6 +36,7 @@ public class PlayerData : MonoBehaviour, ISaveGameData
         instance = this;
         DontDestroyOnLoad(gameObject);
         nextBirdTime = PlayerPrefsHandler.GetNextBirdTime();
+        _ownSaveToLoad = SaveDataManager.Instance.GetSaveData() != string.Empty;
         SaveDataManager.Instance.CurrentGameDataVersion = 1;
         SaveDataManager.Instance.RegisterSaveGameData("Player_SaveData", this);
     }
@@ -117,7 +124,11 @@ public class PlayerData : MonoBehaviour, ISaveGameData
         Followed(SocialSites.TWITTER, data.mTwitterCollected);
         Followed(SocialSites.INSTAGRAM, data.mInstaCollected);
         Followed(SocialSites.YOUTUBE, data.mYoutubeCollected);
-        PlayerPrefsHandler.SetLastChosenChar((CharacterID)data.mLastChosenChar);
+        if (!_ownSaveToLoad)
+        {
+            PlayerPrefsHandler.SetLastChosenChar((CharacterID)data.mLastChosenChar);
+        }
+        _ownSaveToLoad = false;
     }
 
     private static void Followed(SocialSites site, int state)

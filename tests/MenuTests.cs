@@ -142,6 +142,16 @@ public class MenuTests
             play.Do("tap MainUIPanel.dancingCharButton");
             play.Do("wait 2");
             Assert.Equal(CharacterID.CAVE_BOY, CharacterManager.instance.GetMainCharID());
+
+            // A choice made after the last save outlives a quit.
+            SaveDataManager.Instance.SaveGame();
+            play.Do("tap MainUIPanel.characterButton");
+            TapCharacter(CharacterID.DRAGON);
+            play.Do("key Escape");
+            play.Do("key Escape");
+            play.Do("answer ok");
+            play.Restart();
+            Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
         }
     }
 
@@ -309,6 +319,7 @@ public class MenuTests
     {
         using (Play play = new Play())
         {
+            PlayerPrefsHandler.SetLastChosenChar(CharacterID.DRAGON);
             string cloud = SaveWithDragon(50);
             SaveDataManager.Instance.ClearSaveData();
             play.Restart();
@@ -316,6 +327,8 @@ public class MenuTests
             play.Restart();
             Assert.True(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.DRAGON));
             Assert.Equal(50, (int)PlayerData.instance.playerGold);
+            // The cloud save brings the character chosen last on its device.
+            Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
         }
     }
 
