@@ -72,11 +72,17 @@ public class DataHolderTests : IDisposable
             PlayerPrefs.Reload();
             if (run == 1)
             {
-                // Another device: nothing in prefs but the cloud blob.
+                // Another device: nothing in prefs; the cloud blob is taken after the first load,
+                // as MainManager takes it.
                 PlayerPrefs.DeleteAll();
+                StartRun();
                 SaveDataManager.Instance.SetSaveData(blob);
+                SaveDataManager.Instance.LoadGame();
             }
-            StartRun();
+            else
+            {
+                StartRun();
+            }
             Assert.Equal(250, (int)PlayerData.instance.playerGold);
             Assert.Equal(3, PlayerData.instance.GetFragmentCount(FRAGMENT_ID.BEAR_FRAGMENT));
             Assert.True(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.DRAGON));

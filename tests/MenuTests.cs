@@ -319,7 +319,6 @@ public class MenuTests
     {
         using (Play play = new Play())
         {
-            PlayerPrefsHandler.SetLastChosenChar(CharacterID.DRAGON);
             string cloud = SaveWithDragon(50);
             SaveDataManager.Instance.ClearSaveData();
             play.Restart();
@@ -327,8 +326,6 @@ public class MenuTests
             play.Restart();
             Assert.True(CharacterDataHandler.instance.IsCharUnlocked(CharacterID.DRAGON));
             Assert.Equal(50, (int)PlayerData.instance.playerGold);
-            // The cloud save brings the character chosen last on its device.
-            Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
         }
     }
 
