@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public static class BoardText
 {
-    const string Legend = "@ player  S start  E exit (K key-locked, X ghost-locked)  # hole  + traced  h hint\n"
+    const string Legend = "@ player  S start  E exit (K key-locked, X ghost-locked)  # hole  + traced  h hint  * glowing\n"
         + "$ coin  k key  t timer  T treasure  g ghost  G big ghost  1-4 tile colour\n";
 
     public static string Render()
@@ -26,6 +26,9 @@ public static class BoardText
         NodeScript here = (NodeScript)Wiring.Get(player, "_curNode");
         List<NodeScript> traced = (List<NodeScript>)Wiring.Get(player, "_chosenNodes");
         Dictionary<NodeScript, char> ghosts = new Dictionary<NodeScript, char>();
+        HashSet<NodeScript> glowing = new HashSet<NodeScript>();
+        Glowing(glowing, TutorialManager.instance.firstTutorialPaths, TutorialManager.instance.firstTutorialNodes);
+        Glowing(glowing, TutorialManager.instance.secondTutorialPaths, TutorialManager.instance.secondTutorialNodes);
         for (int i = 0; i < board.transform.childCount; i++)
         {
             EnemyScript ghost = board.transform.GetChild(i).GetComponent<EnemyScript>();
@@ -40,14 +43,31 @@ public static class BoardText
             text.Append(' ').Append(row).Append("  ");
             for (int col = 0; col <= 6; col++)
             {
-                text.Append(Cell(board.GetNodeUnderPointer(row, col), here, traced, ghosts)).Append(' ');
+                text.Append(Cell(board.GetNodeUnderPointer(row, col), here, traced, ghosts, glowing)).Append(' ');
             }
             text.AppendLine();
         }
         return text.Append(Legend).ToString();
     }
 
-    static char Cell(NodeScript node, NodeScript here, List<NodeScript> traced, Dictionary<NodeScript, char> ghosts)
+    /// <summary>
+    /// The marked tiles still to be walked of each guided path the tutorial shows: path i covers
+    /// its list's marked tiles 3i to 3i+2, as TutorialManager.UpdateTutorialAbout counts them.
+    /// </summary>
+    static void Glowing(HashSet<NodeScript> glowing, List<GameObject> paths, List<NodeScript> marked)
+    {
+        for (int i = 0; i < paths.Count; i++)
+        {
+            if (paths[i] == null || !paths[i].activeSelf) continue;
+            for (int j = 3 * i; j < 3 * i + 3 && j < marked.Count; j++)
+            {
+                if (marked[j].isTutorialMarker) glowing.Add(marked[j]);
+            }
+        }
+    }
+
+    static char Cell(NodeScript node, NodeScript here, List<NodeScript> traced, Dictionary<NodeScript, char> ghosts,
+                     HashSet<NodeScript> glowing)
     {
         char ghost;
         object pickup = Wiring.Get(node, "collectableObj");
@@ -62,6 +82,7 @@ public static class BoardText
         if (node.IsStartNode()) return 'S';
         if (node.mType == NodeTypes.DISABLED) return '#';
         if (node.hintPath.gameObject.activeSelf) return 'h';
+        if (glowing.Contains(node)) return '*';
         return (char)('1' + (int)node.mType);
     }
 }

@@ -73,6 +73,12 @@ public static partial class Scenes
         // Each guided path of the basic tutorial covers three of its nine marked tiles.
         Wiring.Count(tutorial, "firstTutorialPaths", 3);
         Wiring.Count(tutorial, "secondTutorialPaths", 3);
+        // Start hides only the first board's paths: the second board's are laid hidden, as
+        // BASIC_2 shows them one at a time.
+        foreach (GameObject path in tutorial.secondTutorialPaths)
+        {
+            path.SetActive(false);
+        }
         Wiring.Set(tutorial, "tapHereRichTag", TapHere);
         Wiring.Fill(tutorial);
 
