@@ -100,7 +100,9 @@ public class PlayerController : MonoBehaviour
 
     /// <summary>
     /// Adds a tile that joins the end of the traced path: a neighbour, not disabled, not traced
-    /// yet, and nothing past an exit. Any other tile flashes as an error.
+    /// yet, nothing past an exit, and while a guided step of the basic tutorial runs, the next tile
+    /// of the board's guided path, as TutorialManager counts its marked tiles only in order (the
+    /// exit, left out of pickedPath, joins its last tile only). Any other tile flashes as an error.
     /// </summary>
     void TraceTo(NodeScript node)
     {
@@ -109,7 +111,12 @@ public class PlayerController : MonoBehaviour
         {
             return;
         }
-        if (!last.IsConnected(node) || node.mType == NodeTypes.DISABLED || (last != _curNode && last.IsEndNode()))
+        TutorialType step = TutorialManager.instance.GetCurrentTutorial();
+        List<NodeScript> guided = _curNode.myNodeController.pickedPath;
+        bool offGuide = (step == TutorialType.BASIC_1 || step == TutorialType.BASIC_2)
+                        && !node.IsEndNode() && guided.IndexOf(node) != guided.IndexOf(last) + 1;
+        if (!last.IsConnected(node) || node.mType == NodeTypes.DISABLED || (last != _curNode && last.IsEndNode())
+            || offGuide)
         {
             SoundManager.instance.PlaySFX(AudioID.MISS_MOVE);
             node.ShowErrorNode();

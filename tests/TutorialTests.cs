@@ -35,11 +35,15 @@ public class TutorialTests
             string screen = Begin(play);
             Assert.Contains(Text.basic_tut_8, screen);
             Assert.Contains(Text.basic_tut_2, play.Do("tap TutorialUIPanel.tutorialPanelButton"));
+            // A tile off the guided path is refused as one that does not join: the walk stops short of it.
+            play.Do("drag 0,3 1,3 1,4");
+            Assert.Equal(1, BoardTests.Here().mRow_Index);
+            Assert.Equal(3, BoardTests.Here().mCol_Index);
             // BASIC_1: three guided paths of three marked tiles each, a message after each.
-            Assert.Contains(Text.basic_tut_1, play.Do("drag 0,3 1,3 2,3 3,3"));
+            Assert.Contains(Text.basic_tut_1, play.Do("drag 1,3 2,3 3,3"));
             Assert.Contains(Text.basic_tut_3, play.Do("drag 3,3 3,2 4,2 4,3"));
             Assert.Contains(Text.basic_tut_5, play.Do("drag 4,3 5,3 5,4 5,5 6,5"));
-            // BASIC_2 on the second board: the panel stays down while the player traces alone.
+            // BASIC_2 on the second board: the panel stays down while the player follows its guided paths.
             Assert.Equal(TutorialType.BASIC_2, TutorialManager.instance.GetCurrentTutorial());
             Assert.False(TutorialManager.instance.isTutorialBlocking);
             play.Do("wait 1");
