@@ -4,12 +4,13 @@ using UnityEngine;
 
 /// <summary>
 /// The IAP plugin's front end: sets up the store, lists products, buys, consumes and restores, and
-/// answers each through the caller's callback.
+/// answers each through the caller's callback on a later frame, as the store does.
 /// </summary>
 public class IAPAgent : MonoBehaviour
 {
 	private static IAPAgent m_instance;
 	private string m_userId = string.Empty;
+	private Action m_answers;
 
 	/// <summary>Reading Instance creates the agent on first use.</summary>
 	public static IAPAgent Instance
@@ -40,9 +41,17 @@ public class IAPAgent : MonoBehaviour
 		m_userId = string.Empty;
 	}
 
+	private void Update()
+	{
+		Action answers = m_answers;
+		m_answers = null;
+		if (answers != null)
+			answers();
+	}
+
 	public void init(Action<IAPCode, string> _callback)
 	{
-		_callback(IAPCode.SUCCESS, string.Empty);
+		m_answers += () => _callback(IAPCode.SUCCESS, string.Empty);
 	}
 
 	/// <summary>
@@ -60,7 +69,7 @@ public class IAPAgent : MonoBehaviour
 			product.m_currencyAmount = -1;
 			products.Add(product);
 		}
-		_callback(IAPCode.SUCCESS, string.Empty, products, Services.Store.Owned().FindAll(id => Array.IndexOf(_ids, id) >= 0));
+		m_answers += () => _callback(IAPCode.SUCCESS, string.Empty, products, Services.Store.Owned().FindAll(id => Array.IndexOf(_ids, id) >= 0));
 	}
 
 	/// <summary>A consumable is used up as soon as it is paid, so it can be bought again.</summary>
@@ -77,14 +86,14 @@ public class IAPAgent : MonoBehaviour
 	public void consumeConsumableItems(string _productId, Action<IAPCode, string, string, string, string[]> _callback)
 	{
 		if (Services.Store.Consume(_productId))
-			_callback(IAPCode.SUCCESS, string.Empty, _productId, string.Empty, null);
+			m_answers += () => _callback(IAPCode.SUCCESS, string.Empty, _productId, string.Empty, null);
 		else
-			_callback(IAPCode.CONSUME_ERROR, "Nothing to consume", _productId, string.Empty, null);
+			m_answers += () => _callback(IAPCode.CONSUME_ERROR, "Nothing to consume", _productId, string.Empty, null);
 	}
 
 	public void restorePurchases(Action<IAPCode, string, List<string>> _callback)
 	{
-		_callback(IAPCode.SUCCESS, string.Empty, Services.Store.Owned());
+		m_answers += () => _callback(IAPCode.SUCCESS, string.Empty, Services.Store.Owned());
 	}
 
 	private void purchase(string _productId, bool _consume, Action<IAPCode, string, string, string, string[]> _callback)
@@ -92,13 +101,13 @@ public class IAPAgent : MonoBehaviour
 		string transactionId = Services.Store.Purchase(_productId, m_userId);
 		if (transactionId == null)
 		{
-			_callback(IAPCode.PLAYER_CANCEL, "Purchase cancelled", _productId, string.Empty, null);
+			m_answers += () => _callback(IAPCode.PLAYER_CANCEL, "Purchase cancelled", _productId, string.Empty, null);
 			return;
 		}
 
 		if (_consume)
 			Services.Store.Consume(_productId);
 
-		_callback(IAPCode.SUCCESS, string.Empty, _productId, transactionId, null);
+		m_answers += () => _callback(IAPCode.SUCCESS, string.Empty, _productId, transactionId, null);
 	}
 }

@@ -193,13 +193,16 @@ public class MenuTests
         using (Play play = Play.Returning())
         {
             play.Do("tap MainUIPanel.storeButton");
-            Assert.Contains("Purchase cancelled.", play.Do("tap StoreUIPanel.packButtons[0]"));
+            play.Do("tap StoreUIPanel.packButtons[0]");
+            // The store answers after the processing prompt is in place, on a later frame.
+            Assert.Contains("Purchase cancelled.", play.Do("wait 1"));
             Assert.Equal(0, (int)PlayerData.instance.playerGold);
             play.Do("key Escape");
 
             // Only a test's own call lets a purchase through: the pack's gold is added and shown.
             Services.Store.ApproveNextPurchase();
             play.Do("tap StoreUIPanel.packButtons[2]");
+            play.Do("wait 1");
             Assert.True(UIManager.instance.isShowingPurchase);
             play.Do("wait 4");
             Assert.Equal(IAPManager.playerGoldGain[3], (int)PlayerData.instance.playerGold);
