@@ -1,7 +1,8 @@
 // Stand-in for Unity's player services: Time (a fixed 1/60 s a frame), Input (keys and the
 // pointer, fed by the host), Debug (to standard error), PlayerPrefs (one JSON file in the
 // GAME_SAVE_DIR folder), Application (reachability from the GAME_ONLINE setting; OpenURL logs
-// the page and sends the app to the background and back) and the serialization attributes.
+// the page and sends the app to the background, and back on the next frame) and the serialization
+// attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -244,12 +245,18 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The page opens in the browser: the app goes to the background and comes back.</summary>
+        /// <summary>The page opens in the browser: the app goes to the background and comes back on a later frame.</summary>
         public static void OpenURL(string url)
         {
             Debug.Log("OpenURL: " + url);
             Engine.SetFocus(false);
-            Engine.SetFocus(true);
+            Action back = null;
+            back = () =>
+            {
+                Engine.LateTick -= back;
+                Engine.SetFocus(true);
+            };
+            Engine.LateTick += back;
         }
 
         /// <summary>Saves the prefs and stops the host's loop, as quitting the player does.</summary>
