@@ -53,7 +53,8 @@ public class GServiceAndroid : GServiceBase
 			if (GServiceSetting.isCloudSaveEncrypted && _data != null)
 				_data = Convert.ToBase64String(m_isec.Encrypt(_data));
 
-			Services.CloudSave.Save(getAccountId(), _slotKey, _data);
+			if (!Services.CloudSave.Save(getAccountId(), _slotKey, _data))
+				code = GSCode.TIME_OUT;
 		}
 
 		if (_callback != null)
@@ -64,7 +65,10 @@ public class GServiceAndroid : GServiceBase
 	{
 		GSCode code = cloudState();
 		string data = null;
-		if (code == GSCode.SUCCESS && !openCloudData(Services.CloudSave.Load(getAccountId(), _key), out data))
+		string stored = null;
+		if (code == GSCode.SUCCESS && !Services.CloudSave.Load(getAccountId(), _key, out stored))
+			code = GSCode.TIME_OUT;
+		else if (code == GSCode.SUCCESS && !openCloudData(stored, out data))
 			code = GSCode.ENCRYPTION_ERROR;
 
 		if (_callback != null)

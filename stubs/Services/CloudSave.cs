@@ -1,7 +1,9 @@
 // Stand-in for the platform's cloud save: each user's slots are files in a folder on this machine
 // (the GAME_CLOUD_DIR setting, default a "cloud" folder in the save folder), one folder a user.
 // A slot this device has read or written is watched: when something else (another device) changes
-// the file, Changed reports the old and new contents within a second of game time.
+// the file, Changed reports the old and new contents within a second of game time. With no
+// internet (GAME_ONLINE=0) the cloud cannot be reached: a save or a load fails and no change is
+// seen.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,23 +36,43 @@ namespace Services
             return Path.Combine(Engine.Setting("GAME_CLOUD_DIR", Path.Combine(Application.persistentDataPath, "cloud")), user);
         }
 
+        static bool Reachable
+        {
+            get { return Application.internetReachability != NetworkReachability.NotReachable; }
+        }
+
         static string Read(string user, string key)
         {
             string file = Path.Combine(Folder(user), key);
             return File.Exists(file) ? File.ReadAllText(file) : null;
         }
 
-        public static void Save(string user, string key, string data)
+        /// <summary>False when the cloud cannot be reached.</summary>
+        public static bool Save(string user, string key, string data)
         {
+            if (!Reachable)
+            {
+                return false;
+            }
             Directory.CreateDirectory(Folder(user));
             File.WriteAllText(Path.Combine(Folder(user), key), data);
             seen[(user, key)] = data;
+            return true;
         }
 
-        /// <summary>The slot's contents, or null when the slot was never written.</summary>
-        public static string Load(string user, string key)
+        /// <summary>
+        /// False when the cloud cannot be reached; else data is the slot's contents, or null when
+        /// the slot was never written.
+        /// </summary>
+        public static bool Load(string user, string key, out string data)
         {
-            return seen[(user, key)] = Read(user, key);
+            data = null;
+            if (!Reachable)
+            {
+                return false;
+            }
+            data = seen[(user, key)] = Read(user, key);
+            return true;
         }
 
         public static void DeleteAll(string user)
@@ -67,7 +89,7 @@ namespace Services
 
         static void Check()
         {
-            if (++frames % CheckFrames != 0)
+            if (++frames % CheckFrames != 0 || !Reachable)
             {
                 return;
             }

@@ -1,9 +1,9 @@
 // Stand-in for Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms) and the
 // platform sign-in behind it: one local user whose id is the GAME_USER_ID setting (default
 // "local-player") signs in on the frame after Authenticate is asked, as a real sign-in answers
-// later; GAME_SIGN_IN=0 refuses it. Leaderboard scores (the best is kept) and achievement progress
-// are kept per user in a file in the save folder; the leaderboard and achievement screens are
-// written to the log.
+// later; GAME_SIGN_IN=0 refuses it, and with no internet (GAME_ONLINE=0) it fails. Leaderboard
+// scores (the best is kept) and achievement progress are kept per user in a file in the save
+// folder; the leaderboard and achievement screens are written to the log.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -138,7 +138,8 @@ namespace UnityEngine
         {
             pending += () =>
             {
-                bool signedIn = Engine.Setting("GAME_SIGN_IN", "1") != "0";
+                bool signedIn = Engine.Setting("GAME_SIGN_IN", "1") != "0"
+                    && Application.internetReachability != NetworkReachability.NotReachable;
                 if (signedIn)
                 {
                     userId = Engine.Setting("GAME_USER_ID", "local-player");
