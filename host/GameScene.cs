@@ -183,9 +183,10 @@ public static partial class Scenes
         return panel;
     }
 
+    /// <summary>A panel with its raycaster, its references left for the scene code to set.</summary>
     static T Unfilled<T>(Transform parent) where T : Component
     {
-        return Wiring.UI(typeof(T).Name, parent).AddComponent<T>();
+        return Wiring.UI(typeof(T).Name, parent, typeof(GraphicRaycaster)).AddComponent<T>();
     }
 
     /// <summary>The HUD, the game's own panels and overlays, and the panels shared with the menu.</summary>

@@ -13,20 +13,23 @@ public static partial class Scenes
 
     static GameObject charPanelPrefab, achievementPanelPrefab, coinUIPrefab;
 
-    /// <summary>A panel of the given type under the canvas, hidden, and listed with its manager.</summary>
+    /// <summary>
+    /// A panel of the given type under the canvas, hidden, and listed with its manager. Each panel
+    /// has the raycaster of its own canvas, which DisableInput turns off.
+    /// </summary>
     static T Panel<T>(Transform canvas, UIPanelType type) where T : UIPanel
     {
-        T panel = Wiring.UI<T>(typeof(T).Name, canvas);
+        T panel = Wiring.Add<T>(Wiring.UI(typeof(T).Name, canvas, typeof(GraphicRaycaster)));
         panel.panelType = type;
         panel.gameObject.SetActive(false);
         canvas.GetComponent<UIManager>().uiPanels.Add(panel);
         return panel;
     }
 
-    /// <summary>A panel reached through a reference instead of a type, hidden.</summary>
+    /// <summary>A panel reached through a reference instead of a type, hidden, with its raycaster.</summary>
     static T SubPanel<T>(Transform parent) where T : UIPanel
     {
-        T panel = Wiring.UI<T>(typeof(T).Name, parent);
+        T panel = Wiring.Add<T>(Wiring.UI(typeof(T).Name, parent, typeof(GraphicRaycaster)));
         panel.gameObject.SetActive(false);
         return panel;
     }

@@ -86,6 +86,8 @@ public class MenuTests
                 Assert.NotEqual(UIPanelType.MAIN, UIManager.instance.curActivePanel.panelType);
                 play.Do("key Escape");
                 Assert.Equal(UIPanelType.MAIN, UIManager.instance.curActivePanel.panelType);
+                // The menu takes taps once its opening has played.
+                play.Do("wait 1");
             }
             Assert.Empty(Engine.Errors);
         }
@@ -139,6 +141,7 @@ public class MenuTests
             Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
 
             play.Do("key Escape");
+            play.Do("wait 1");
             play.Do("tap MainUIPanel.dancingCharButton");
             play.Do("wait 2");
             Assert.Equal(CharacterID.CAVE_BOY, CharacterManager.instance.GetMainCharID());
