@@ -204,6 +204,7 @@ public static partial class Scenes
         ui.goldText = Wiring.UI<TextMeshProUGUI>("goldText", top);
         ui.hintButton = inGame.hintButton;
         inGame.hintButton.transform.SetParent(inGame.bottomBlockContent.transform, false);
+        Under(top, inGame.pauseButton);
         ui.hintText = Wiring.UI<TextMeshProUGUI>("hintText", inGame.hintButton.transform);
         ui.richTagForScore = "<color=#FFE400>";
 
@@ -238,6 +239,7 @@ public static partial class Scenes
         Wiring.Set(freeGold, "tapHereRichTag", TapHere);
         Wiring.Set(freeGold, "tapAnywhereRichTag", "<size=80%>TAP ANYWHERE");
         Wiring.Fill(freeGold).gameObject.SetActive(false);
+        Under(freeGold.panelRect, freeGold.panelText, freeGold.panelButton);
         ui.freeGoldTut = freeGold;
         ui.fragmentTut = SubPanel<FragmentUITutorial>(canvas);
         Wiring.Set(ui.fragmentTut, "tapHereRichTag", TapHere);

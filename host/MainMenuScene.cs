@@ -83,6 +83,8 @@ public static partial class Scenes
         achievement.vLayoutGroup = achievement.contentTransform.gameObject.AddComponent<VerticalLayoutGroup>();
 
         SettingUIPanel setting = Panel<SettingUIPanel>(canvas, UIPanelType.SETTING);
+        Under(setting.mainPanelTransform, setting.backButton, setting.bgmButton, setting.sfxButton, setting.creditButton,
+            setting.followButton, setting.languageButton, setting.bgmText, setting.sfxText);
         Label(setting.mainPanelTransform, LanguageItemKeys.SETTINGS);
         Label(setting.creditButton, LanguageItemKeys.CREDITS);
         Label(setting.followButton, LanguageItemKeys.FOLLOW);

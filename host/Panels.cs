@@ -34,6 +34,15 @@ public static partial class Scenes
         return panel;
     }
 
+    /// <summary>Puts labels and buttons under the object their panel's code shows and hides them with.</summary>
+    static void Under(Transform parent, params Component[] parts)
+    {
+        foreach (Component part in parts)
+        {
+            part.transform.SetParent(parent, false);
+        }
+    }
+
     static void SharedPanels(Transform canvas)
     {
         UIManager manager = canvas.GetComponent<UIManager>();
@@ -44,13 +53,19 @@ public static partial class Scenes
         character.contentRect = character.charContent;
         character.layoutGroup = character.charContent.gameObject.AddComponent<GridLayoutGroup>();
         Wiring.Count(character.mainCharPanel, "starImageList", StarCount);
+        Under(character.purchaseImage.transform, character.purchaseButton);
 
         GachaUIPanel gacha = Panel<GachaUIPanel>(canvas, UIPanelType.GACHA);
         Wiring.Count(gacha, "starImages", StarCount);
         Wiring.Count(gacha, "gachaSprites", 3);
+        Under(gacha.charUnlockedPanel.transform, gacha.charName, gacha.abilityDescription, gacha.starText);
+        Under(gacha.goldenGachaRect, gacha.goldenGachaButton);
+        // The panel hides its back button through backButtonRect and shows it through backButton.
+        gacha.backButtonRect = (RectTransform)gacha.backButton.transform;
 
         FragmentUnlockUIPanel fragment = Panel<FragmentUnlockUIPanel>(canvas, UIPanelType.FRAGMENT_UNLOCK);
         fragment.goldenIdolRect.gameObject.AddComponent<Image>();
+        Under(fragment.charUnlockedPanel.transform, fragment.charName, fragment.abilityDescription, fragment.starText);
         Wiring.Count(fragment, "starImages", StarCount);
         Wiring.Count(fragment, "fragmentObjects", 5);
         foreach (RectTransform piece in fragment.fragmentObjects)
@@ -60,7 +75,8 @@ public static partial class Scenes
         }
 
         Panel<WatchAdPanel>(canvas, UIPanelType.WATCH_AD);
-        Panel<PromptUIPanel>(canvas, UIPanelType.NO_INTERNET_PROMPT);
+        PromptUIPanel prompt = Panel<PromptUIPanel>(canvas, UIPanelType.NO_INTERNET_PROMPT);
+        Under(prompt.backButtonRect, prompt.backButton);
         Wiring.Count(Panel<StoreUIPanel>(canvas, UIPanelType.STORE), "packButtons", 5);
         StoreUIPanel small = Panel<StoreUIPanel>(canvas, UIPanelType.SMALL_STORE);
         small.name = "SmallStoreUIPanel";
