@@ -189,9 +189,10 @@ public static partial class Scenes
         return panel;
     }
 
+    /// <summary>A panel with its raycaster, its references left for the scene code to set.</summary>
     static T Unfilled<T>(Transform parent) where T : Component
     {
-        return Wiring.UI(typeof(T).Name, parent).AddComponent<T>();
+        return Wiring.UI(typeof(T).Name, parent, typeof(GraphicRaycaster)).AddComponent<T>();
     }
 
     /// <summary>The HUD, the game's own panels and overlays, and the panels shared with the menu.</summary>
@@ -209,6 +210,7 @@ public static partial class Scenes
         ui.goldText = Wiring.UI<TextMeshProUGUI>("goldText", top);
         ui.hintButton = inGame.hintButton;
         inGame.hintButton.transform.SetParent(inGame.bottomBlockContent.transform, false);
+        Under(top, inGame.pauseButton);
         ui.hintText = Wiring.UI<TextMeshProUGUI>("hintText", inGame.hintButton.transform);
         ui.richTagForScore = "<color=#FFE400>";
 
@@ -243,6 +245,7 @@ public static partial class Scenes
         Wiring.Set(freeGold, "tapHereRichTag", TapHere);
         Wiring.Set(freeGold, "tapAnywhereRichTag", "<size=80%>TAP ANYWHERE");
         Wiring.Fill(freeGold).gameObject.SetActive(false);
+        Under(freeGold.panelRect, freeGold.panelText, freeGold.panelButton);
         ui.freeGoldTut = freeGold;
         ui.fragmentTut = SubPanel<FragmentUITutorial>(canvas);
         Wiring.Set(ui.fragmentTut, "tapHereRichTag", TapHere);

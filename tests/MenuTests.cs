@@ -86,6 +86,8 @@ public class MenuTests
                 Assert.NotEqual(UIPanelType.MAIN, UIManager.instance.curActivePanel.panelType);
                 play.Do("key Escape");
                 Assert.Equal(UIPanelType.MAIN, UIManager.instance.curActivePanel.panelType);
+                // The menu takes taps once its opening has played.
+                play.Do("wait 1");
             }
             Assert.Empty(Engine.Errors);
         }
@@ -139,6 +141,7 @@ public class MenuTests
             Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
 
             play.Do("key Escape");
+            play.Do("wait 1");
             play.Do("tap MainUIPanel.dancingCharButton");
             play.Do("wait 2");
             Assert.Equal(CharacterID.CAVE_BOY, CharacterManager.instance.GetMainCharID());
@@ -203,13 +206,16 @@ public class MenuTests
         using (Play play = Play.Returning())
         {
             play.Do("tap MainUIPanel.storeButton");
-            Assert.Contains("Purchase cancelled.", play.Do("tap StoreUIPanel.packButtons[0]"));
+            play.Do("tap StoreUIPanel.packButtons[0]");
+            // The store answers after the processing prompt is in place, on a later frame.
+            Assert.Contains("Purchase cancelled.", play.Do("wait 1"));
             Assert.Equal(0, (int)PlayerData.instance.playerGold);
             play.Do("key Escape");
 
             // Only a test's own call lets a purchase through: the pack's gold is added and shown.
             Services.Store.ApproveNextPurchase();
             play.Do("tap StoreUIPanel.packButtons[2]");
+            play.Do("wait 1");
             Assert.True(UIManager.instance.isShowingPurchase);
             play.Do("wait 4");
             Assert.Equal(IAPManager.playerGoldGain[3], (int)PlayerData.instance.playerGold);
