@@ -118,6 +118,7 @@ public class CharAvatarScript : MonoBehaviour {
                     fragmentUnlockPanel.SetFragments(_myCharData);
                     UIManager.instance.OpenPanel(UIPanelType.FRAGMENT_UNLOCK);
                     PlayerData.instance.SetFragmentCount(_myCharData.mFragmentID, remainingFragment);
+                    fragmentInfoHolder.UpdateAndShowFragmentInfo(_myCharData);
                 } else {
                     SoundManager.instance.PlaySFX(AudioID.CLICK_02);
                     CharacterManager.instance.ChangeMainChar(_myCharData, this);

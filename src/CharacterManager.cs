@@ -166,6 +166,7 @@ public class CharacterManager : MonoBehaviour {
     
     public void UpgradeCharacter(CharacterData data) {
         int powerLevel = CharacterDataHandler.instance.GetPowerLevel(data.mCharID);
+        bool wasMaxed = powerLevel >= data.mCharPower.perLevelValues.Count - 1;
         powerLevel++;
         // The level is capped at the last perLevelValues index. Upgrading a maxed character keeps
         // its level.
@@ -173,9 +174,9 @@ public class CharacterManager : MonoBehaviour {
         CharacterDataHandler.instance.SetPowerLevel(data.mCharID, powerLevel);
         data.mCharPower.UpdatePowerDescription(data.mCharID);
 
-        // The maxed count grows on every upgrade call made at the cap, not only the first.
-        // Fragment characters are never counted.
-        if (powerLevel == data.mCharPower.perLevelValues.Count - 1 && !data.mIsFragmentChar) {
+        // The maxed count grows only on the upgrade that reaches the cap. Fragment characters are
+        // never counted.
+        if (powerLevel == data.mCharPower.perLevelValues.Count - 1 && !wasMaxed && !data.mIsFragmentChar) {
             CharacterDataHandler.instance.mCharactersMaxed++;
         }
         
@@ -232,7 +233,7 @@ public class CharacterManager : MonoBehaviour {
 
                 _unlockedAvatars = _unlockedAvatars.OrderBy(cScript => cScript.GetSortID()).ToList();
                 int unlockCount = 0;
-                int fragmentCharUnlocked = 0;
+                fragmentCharUnlocked = 0;
                 int normalChars = normalCharacters;
 
                 for (int i = 0; i < _unlockedAvatars.Count; i++) {

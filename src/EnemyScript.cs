@@ -63,9 +63,9 @@ public abstract class EnemyScript : MonoBehaviour
         curNode = node;
         transform.localScale = Vector3.one * NodePreData.tileSizeForSeven;
 
-        // The int Range excludes 5, so this gives 0 to 4. PlayAnimation ignores any value other
-        // than UP, DOWN, LEFT or RIGHT, which keeps the current sprite.
-        PlayAnimation((Direction)Random.Range(0, 5));
+        // The int Range excludes 4, so this gives one of the four moves, UP to RIGHT; DEATH would
+        // keep the sprite cleared when the enemy was pooled.
+        PlayAnimation((Direction)Random.Range(0, 4));
     }
 
     public void FadeInAndMove(bool withMove = true)

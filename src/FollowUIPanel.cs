@@ -75,9 +75,9 @@ public class FollowUIPanel : UIPanel {
             return;
 
         SoundManager.instance.PlaySFX (AudioID.EXTRA_COINS);
-        // Only prefs are written here; the cached flag is set by the next RefreshPanel, on resume
-        // or reopen. Until then a second tap on the same site pays again.
+        // The cached flag is set with the prefs, so a second tap on the same site does not pay again.
         PlayerPrefsHandler.SetFollowedOn (SocialSites.FACEBOOK);
+        followedOnFacebook = true;
         PlayerData.instance.playerGold += 20;
     }
 
@@ -90,6 +90,7 @@ public class FollowUIPanel : UIPanel {
 
         SoundManager.instance.PlaySFX (AudioID.EXTRA_COINS);
         PlayerPrefsHandler.SetFollowedOn (SocialSites.INSTAGRAM);
+        followedOnInstagram = true;
         PlayerData.instance.playerGold += 20;
     }
 
@@ -102,6 +103,7 @@ public class FollowUIPanel : UIPanel {
 
         SoundManager.instance.PlaySFX (AudioID.EXTRA_COINS);
         PlayerPrefsHandler.SetFollowedOn (SocialSites.YOUTUBE);
+        followedOnYoutube = true;
         PlayerData.instance.playerGold += 20;
     }
 
@@ -114,6 +116,7 @@ public class FollowUIPanel : UIPanel {
 
         SoundManager.instance.PlaySFX (AudioID.EXTRA_COINS);
         PlayerPrefsHandler.SetFollowedOn (SocialSites.TWITTER);
+        followedOnTwitter = true;
         PlayerData.instance.playerGold += 20;
     }
 

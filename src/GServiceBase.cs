@@ -117,11 +117,13 @@ public class GServiceBase
 			// Clears the logging-in flag and opens any pending UI before the callbacks fire.
 			onLoginResult(success);
 			
-			if (m_loginCallback != null)
+			// Cleared before the call, so each callback fires for one login only and a callback that
+			// retries the login keeps the retry's own callback.
+			Action<GSCode> loginCallback = m_loginCallback;
+			m_loginCallback = null;
+			if (loginCallback != null)
 			{
-				m_loginCallback(status);
-				// Cleared after one call, so each callback fires for one login only.
-				m_loginCallback = null;
+				loginCallback(status);
 			}
 		});
 	}
@@ -299,6 +301,8 @@ public class GServiceBase
 	public virtual void logout(Action<GSCode> _callback)
 	{
 		resetLogin();
+		if (_callback!=null)
+			_callback(GSCode.NOT_SUPPORTED);
 	}
 	
 	#region local function

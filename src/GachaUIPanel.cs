@@ -116,9 +116,8 @@ public class GachaUIPanel : UIPanel {
 
 		luckyChar = CharacterManager.instance.GetRandomChar();
 		ResetAllStars ();
-		// The flag is set from CharacterAlreadyInPossession, so it is true when the character is
-		// already owned, and ShowCharBorn then shows "NEW!!" in that case. Read it as "already
-		// owned", not by its name.
+		// CharacterAlreadyInPossession returns true only for a new unlock, so ShowCharBorn shows
+		// "NEW!!" for a new character and "LEVEL UP" for an owned one.
 		isNewChar = CharacterManager.instance.CharacterAlreadyInPossession (luckyChar);
 		Timing.RunCoroutine (_DelayInformationUpdate ());
 

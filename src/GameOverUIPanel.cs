@@ -291,13 +291,12 @@ public class GameOverUIPanel : UIPanel
     }
     public void UpdateGoldEarned(int startingAmount, int incAmount)
     {
-        MovementEffects.Timing.RunCoroutine(_UpdateGoldTextRoutine(startingAmount, incAmount));
+        MovementEffects.Timing.RunCoroutine(_UpdateEarnTextRoutine(goldEarnText, goldRichTag, startingAmount, incAmount));
     }
 
     public void UpdateElixirEarned(int startingAmount, int incAmount)
     {
-        // Reuses the gold routine, so it changes goldEarnText and not elixirEarnText.
-        MovementEffects.Timing.RunCoroutine(_UpdateGoldTextRoutine(startingAmount, incAmount));
+        MovementEffects.Timing.RunCoroutine(_UpdateEarnTextRoutine(elixirEarnText, elixirRichTag, startingAmount, incAmount));
     }
 
     #endregion
@@ -350,7 +349,12 @@ public class GameOverUIPanel : UIPanel
         }
 
         if (jumped)
+        {
             SoundManager.instance.PlaySFX(AudioID.PANEL_MOVE);
+            // A record set after AfterGameOverCallback's one-time save is saved again.
+            if (_savedGame)
+                GameAgent.Instance.saveCloudData("Cloud_Key", SaveDataManager.Instance.SaveGame(), SaveDataManager.Instance.CloudSaveCallback);
+        }
 
         goldEarnText.text = goldRichTag + LevelManager.instance.goldCoinsEarned.ToString();
 
@@ -393,9 +397,9 @@ public class GameOverUIPanel : UIPanel
         UpdateTextComponents();
     }
 
-    private IEnumerator<float> _UpdateGoldTextRoutine(int initial, int increment)
+    private IEnumerator<float> _UpdateEarnTextRoutine(TextMeshProUGUI earnText, string richTag, int initial, int increment)
     {
-        goldEarnText.text = goldRichTag + initial;
+        earnText.text = richTag + initial;
 
         float lerp = 0.0f;
         int target = initial + increment;
@@ -407,11 +411,11 @@ public class GameOverUIPanel : UIPanel
             // Three times faster than the score count-up, so about a third of a second.
             lerp += Time.deltaTime * 3.0f;
 
-            goldEarnText.text = goldRichTag + (int)Mathf.Lerp(initial, target, lerp);
+            earnText.text = richTag + (int)Mathf.Lerp(initial, target, lerp);
         }
 
         // Sets the exact target, because the int cast in the loop can stop one short.
-        goldEarnText.text = goldRichTag + target;
+        earnText.text = richTag + target;
     }
     #endregion
 

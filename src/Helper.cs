@@ -6,8 +6,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 public static class Helper {
   public static int RoundFloat ( float x ) {
-    x -= ( float ) System.Math.Truncate ( x );
-    return ( int ) x;
+    return Mathf.RoundToInt ( x );
   }
 
   public static int RoundUp ( float x ) {

@@ -19,8 +19,9 @@ public class HintGlowScript : MonoBehaviour
     {
         glowParticle.SetActive(true);
 
-        // Reset alpha to zero so every play fades in from invisible, even if an earlier play is
-        // still running.
+        // An earlier play still running is stopped, so its fade-out cannot hide this one; alpha
+        // resets to zero so every play fades in from invisible.
+        glowRenderer.DOKill();
         var col = Color.white;
         col.a = 0;
         glowRenderer.color = col;

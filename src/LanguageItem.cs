@@ -16,6 +16,10 @@ public class LanguageItem : MonoBehaviour
         GetComponent<TextMeshProUGUI>().text = Language.Get(mKey.ToString());
     }
 
+    private void OnDestroy()
+    {
+        LanguageManager.OnChangeLanguage -= LanguageManager_OnChangeLanguage;
+    }
 
     /// <summary>
     /// Runs on every language switch and re-reads the text for the same key.

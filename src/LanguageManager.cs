@@ -25,10 +25,10 @@ public class LanguageManager : MonoBehaviour {
     }
 
 
-    private void OnDisable()
+    private void OnDestroy()
     {
-        // Drops every subscriber at once, including items in other scenes, so they must subscribe
-        // again.
+        // Drops every subscriber at once when the manager goes, including items in other scenes;
+        // a manager only disabled keeps them.
         OnChangeLanguage = null;
     }
 }

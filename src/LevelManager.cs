@@ -132,6 +132,7 @@ public class LevelManager : MonoBehaviour {
 	}
 
 	void Update(){
+#if UNITY_EDITOR
 		if (Input.GetKeyDown(KeyCode.Alpha1))
 		{
 			++chestCollected;
@@ -145,6 +146,7 @@ public class LevelManager : MonoBehaviour {
 		if (Input.GetKeyDown(KeyCode.LeftShift)){
 			curTimer = 2f;
 		}
+#endif
 		if (gameState == GameState.PLAYING && !TutorialManager.instance.runningTutorial && runTimer) {
 			elapsedTime += Time.deltaTime;
 			curTimer = curTimer - Time.deltaTime;
@@ -339,9 +341,9 @@ public class LevelManager : MonoBehaviour {
 		if ((int)curLevel - 1 > (int)PlayerData.instance.bestLevel){
 			int curLevelInt = (int)curLevel - 1;
 			int bestLevelInt = (int)PlayerData.instance.bestLevel;
-			// Every multiple of ten crossed between the old best and the newly cleared level is
-			// reported once; e.g. best 8 and cleared 31 reports 10, 20 and 30.
-			for (int i=bestLevelInt; i<curLevelInt; ++i){
+			// Every multiple of ten above the old best, up to the newly cleared level, is reported
+			// once; e.g. best 8 and cleared 31 reports 10, 20 and 30, best 10 and cleared 20 reports 20.
+			for (int i=bestLevelInt+1; i<=curLevelInt; ++i){
 				if (i % 10 == 0 && i > 0){
 					AnalyticsManager.instance.ReportProgressLevel (i);
 				}

@@ -135,7 +135,7 @@ public class LoadingManager : MonoBehaviour {
 
     /// <summary>
     /// Cycles the dots every half second: 0 to 0.5 one dot, to 1 two, to 1.5 three; past 1.5 the
-    /// text holds until the timer resets at 2.
+    /// timer resets, however long the frame.
     /// </summary>
     IEnumerator<float> _ShowLoadingText()
     {
@@ -160,7 +160,7 @@ public class LoadingManager : MonoBehaviour {
             {
                 loadingText.text = "Loading...";
             }
-            else if(timer < 2f)
+            else
             {
                 timer = 0;
             }

@@ -15,10 +15,10 @@ public class LocalizedTextMesh : MonoBehaviour {
     }
 
     /// <summary>
-    /// A null key logs an error and leaves the current text as it is.
+    /// A null or empty key logs an error and leaves the current text as it is.
     /// </summary>
     public void LocalizeTextMesh(string keyValue) {
-        if(keyValue == null) {
+        if(string.IsNullOrEmpty(keyValue)) {
             Debug.LogError("Please set the KeyValue that should be used for this TextMesh (" + name + ")");
             return;
         }

@@ -18,10 +18,12 @@ public class MainUIManager : UIManager
 			MainManager.instance.adBird.SetUpAdBird ();
 		}
 
+#if UNITY_EDITOR
 		if (Input.GetKeyDown (KeyCode.Alpha1))
 		{
 			PlayerData.instance.playerGold += (ObscuredInt) (300);
 		}
+#endif
 
 		// No back-key handling while a purchase is shown or panels are moving.
 		if (isShowingPurchase || isTransitioning) return;

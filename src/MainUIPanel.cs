@@ -210,7 +210,7 @@ public class MainUIPanel : UIPanel
             yield return Timing.WaitForSeconds(0.08f);
         }
 
-        mainCharImage.sprite = mainCharDeathSpriteList[counter];
+        mainCharImage.sprite = mainCharDeathSpriteList[mainCharDeathSpriteList.Count - 1];
 
         SoundManager.instance.PlaySFX(AudioID.GAME_OVER_01);
         mainCharRect.DOAnchorPosY(-1535f, 0.7f);

@@ -2124,6 +2124,7 @@ public class NodeController : MonoBehaviour
         if (!TutorialManager.instance.keyTutorialCompleted)
         {
             keyNodeArrow.SetActive(false);
+            keyNodeArrow.transform.DOKill();
             keyNodeArrow.transform.position = keyNodeCell.transform.position;
             keyNodeArrow.transform.DOLocalJump(keyNodeArrow.transform.localPosition, 0.3f, 1, 0.6f, false).SetEase(Ease.InBack).
                 SetLoops(int.MaxValue);

@@ -851,6 +851,7 @@ public class NodeManager : MonoBehaviour
 
         for (int a = 0; a < levels; a++)
         {
+            int step = a;
             //TO determine which board is currently active
             _onPrimary = !_onPrimary;
 
@@ -872,9 +873,8 @@ public class NodeManager : MonoBehaviour
 
                 firstNodeController.transform.DOMove(firstNodeController.transform.position + Vector3.down * NodePreData.nodeBoardGap,
                                                      singleDuration).SetEase(Ease.Linear);
-                // The lambda captures the loop variable a, which belongs to the whole loop. By the
-                // time the callback runs, a may already have moved on, so the last-two-levels
-                // check can see a later value.
+                // The lambda captures step, this loop step's own copy of a, so the
+                // last-two-levels check sees this step even if the loop has moved on.
                 secondNodeController.transform.DOMove(secondNodeController.transform.position + Vector3.down * NodePreData.nodeBoardGap,
                                                       singleDuration).SetEase(Ease.Linear).OnComplete(() =>
                 {
@@ -887,7 +887,7 @@ public class NodeManager : MonoBehaviour
                     //Reset it's position so it is always offscreen
                     secondNodeController.transform.position += Vector3.up * NodePreData.nodeBoardGap * 2f;
                     //Set lighting effect of nodes
-                    if (a >= levels - 2)
+                    if (step >= levels - 2)
                     {
                         secondNodeController.RevertToOriginal();
                     }
@@ -910,7 +910,7 @@ public class NodeManager : MonoBehaviour
 
                     firstNodeController.transform.position += Vector3.up * NodePreData.nodeBoardGap * 2f;
                     //Set lighting affect of nodes
-                    if (a >= levels - 2)
+                    if (step >= levels - 2)
                     {
                         firstNodeController.RevertToOriginal();
                     }

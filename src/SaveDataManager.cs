@@ -210,6 +210,7 @@ public class SaveDataManager
             // against -1.
             if (LoadedGameDataVersion > CurrentGameDataVersion)
             {
+                loadedGameDataDictionary = null;
                 return false;
             }
 
@@ -240,9 +241,9 @@ public class SaveDataManager
                 handler.LoadSaveGameData(LoadedGameDataVersion, loadedGameDataDictionary[key]);
             }
         }
-        catch (Exception)
+        catch (Exception e)
         {
-            Debug.LogWarningFormat("SaveGameSystem.LoadGameDataToHandler : Error when loading game data to key {0}.", key);
+            Debug.LogWarningFormat("SaveGameSystem.LoadGameDataToHandler : Error when loading game data to key {0}: {1}", key, e.Message);
         }
     }
 

@@ -23,6 +23,8 @@ public class SoundManager : MonoBehaviour {
 
     bool _sfxOn = true, _bgmOn = true;
 
+    IEnumerator<float> _fadeOutRoutine;
+
     private void Awake()
     {
         if(instance != null)
@@ -112,6 +114,8 @@ public class SoundManager : MonoBehaviour {
     // to play music
     public void PlayBGM(AudioID id, bool looping)
     {
+        // A fade-out still running from StopBGM would lower, stop and clear the new track.
+        Timing.KillCoroutines(_fadeOutRoutine);
         bgmSource.loop = looping;
 
         AudioClip clipToPlay = GetBGMClip(id);
@@ -125,7 +129,7 @@ public class SoundManager : MonoBehaviour {
     {
         if(bgmSource.isPlaying)
         {
-            Timing.RunCoroutine(FadeOut());
+            _fadeOutRoutine = Timing.RunCoroutine(FadeOut());
         }
     }
 

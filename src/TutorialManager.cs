@@ -326,7 +326,7 @@ public class TutorialManager : MonoBehaviour
             Sequence seq = DOTween.Sequence();
             seq.Append(tutorialTimer.transform.DOScaleX(tutorialTimer.transform.localScale.x * 1.1f, 0.3f));
             seq.Join (tutorialTimer.transform.DOScaleY (tutorialTimer.transform.localScale.y * 1.4f, 0.3f));
-            seq.SetLoops (-1, LoopType.Yoyo);
+            seq.SetLoops (-1, LoopType.Yoyo).SetTarget (tutorialTimer.transform);
             UpdateTutorialPanelText(tutorialData.basic_tut_7 + "\n\n" + tapHereRichTag, true);
         }
         else if (_curTutorial == TutorialType.KEY)

@@ -185,6 +185,12 @@ public class BoardTests
     {
         using (Play play = StartGame())
         {
+            // The debug keys give no chest, gold or low timer outside the editor.
+            play.Do("key Alpha1");
+            play.Do("key Alpha2");
+            play.Do("key LeftShift");
+            Assert.Equal(0, (int)LevelManager.instance.chestCollected);
+            Assert.True(LevelManager.instance.curTimer > 10);
             PlayUntil(play, () => Holding<CoinScript>() != null);
             Walk(play, n => n == Holding<CoinScript>());
             Assert.Equal(1, (int)LevelManager.instance.goldCoinsEarned);
@@ -219,6 +225,19 @@ public class BoardTests
             StrikeGhosts(play);
             Assert.False(board.IsEndNodeLocked());
             Assert.True(LevelManager.instance.ghostKilled > 0);
+
+            // A struck ghost is pooled with its sprite cleared; each respawn faces it some way.
+            play.Do("wait 1");
+            EnemyScript ghost = Play.All<EnemyScript>().First(g => !g.gameObject.activeInHierarchy);
+            SpriteRenderer look = ghost.myCharObject.GetComponent<SpriteRenderer>();
+            UnityEngine.Random.InitState(1);
+            for (int i = 0; i < 10; i++)
+            {
+                Assert.Null(look.sprite);
+                ghost.SpawnAtNode(Here());
+                Assert.NotNull(look.sprite);
+                look.sprite = null;
+            }
             ClearBoard(play);
             Assert.Empty(Engine.Errors);
         }

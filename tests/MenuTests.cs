@@ -40,8 +40,10 @@ public class MenuTests
     {
         using (Play play = new Play())
         {
+            // The debug key pays nothing outside the editor.
             play.Do("key Alpha1");
-            Assert.Equal(300, (int)PlayerData.instance.playerGold);
+            Assert.Equal(0, (int)PlayerData.instance.playerGold);
+            PlayerData.instance.playerGold = 300;
             play.Do("tap MainUIPanel.playButton");
             Scenes.RunUntilLoaded();
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
@@ -99,7 +101,7 @@ public class MenuTests
         using (Play play = Play.Returning())
         {
             TutorialDataHolder.instance.free_money_tutorial = true;
-            play.Do("key Alpha1");
+            PlayerData.instance.playerGold = 300;
             play.Do("tap MainUIPanel.characterButton");
             play.Do("tap CharacterUIPanel.purchaseButton");
             Assert.Equal(UIPanelType.GACHA, UIManager.instance.curActivePanel.panelType);
@@ -115,6 +117,12 @@ public class MenuTests
             Assert.Equal(CharacterID.DRAGON, CharacterManager.instance.GetMainCharID());
             play.Do("tap GachaUIPanel.shareButton");
             Assert.Contains("[Share]", play.Log);
+            // Only the upgrade that reaches the top level counts a character as maxed.
+            CharacterData dragon = CharacterManager.instance.GetCharDataFromID(CharacterID.DRAGON);
+            CharacterDataHandler.instance.SetPowerLevel(CharacterID.DRAGON, 3);
+            CharacterManager.instance.UpgradeCharacter(dragon);
+            CharacterManager.instance.UpgradeCharacter(dragon);
+            Assert.Equal(1, CharacterDataHandler.instance.mCharactersMaxed);
             play.Do("tap GachaUIPanel.backButton");
             play.Do("wait 1");
             Assert.Equal(UIPanelType.CHARACTER, UIManager.instance.curActivePanel.panelType);
@@ -247,6 +255,10 @@ public class MenuTests
             play.Do("tap FollowUIPanel.fbButton");
             play.Do("tap FollowUIPanel.fbButton");
             Assert.Equal(20, (int)PlayerData.instance.playerGold);
+            // Two taps before the app comes back from the page pay once too.
+            Commands.Tap(Commands.Target("FollowUIPanel.instaButton"));
+            Commands.Tap(Commands.Target("FollowUIPanel.instaButton"));
+            Assert.Equal(40, (int)PlayerData.instance.playerGold);
             Assert.Contains("OpenURL: https://www.facebook.com/", play.Log);
             play.Do("key Escape");
 

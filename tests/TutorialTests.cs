@@ -1,3 +1,4 @@
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
@@ -115,8 +116,9 @@ public class TutorialTests
             PlayerData.instance.playCount = 1;
             PlayerData.instance.playerElixir = 3;
             Begin(play);
-            // The debug key leaves 2 s: the alert opens the tutorial and holds play.
-            Assert.Contains(Text.elixir_tut_2, play.Do("key LeftShift"));
+            // With 2 s left the alert opens the tutorial and holds play.
+            Wiring.Set(LevelManager.instance, "_curTimer", (ObscuredFloat)2f);
+            Assert.Contains(Text.elixir_tut_2, play.Do("wait 1"));
             Assert.Equal(GameState.PAUSED, LevelManager.instance.gameState);
             // The panel takes no tap for its first 3 s.
             play.Do("tap TutorialUIPanel.tutorialPanelButton");
@@ -170,8 +172,8 @@ public class TutorialTests
     {
         using (Play play = BoardTests.StartGame(playCount: 2))
         {
-            play.Do("key LeftShift");
-            play.Do("wait 3");
+            Wiring.Set(LevelManager.instance, "_curTimer", (ObscuredFloat)2f);
+            play.Do("wait 4");
             play.Do("tap ReviveUIPanel.cancelButton");
             Assert.Contains(Text.gold_tut_1, play.Do("wait 2"));
             Assert.Contains(Text.gold_tut_2, play.Do("tap FreeGoldTutorial.freeGoldButton"));
@@ -212,11 +214,11 @@ public class TutorialTests
     {
         using (Play play = BoardTests.StartGame())
         {
-            play.Do("key Alpha1");
+            LevelManager.instance.chestCollected = 1;
             // A seed whose chest holds a fragment.
             Random.InitState(1);
-            play.Do("key LeftShift");
-            play.Do("wait 3");
+            Wiring.Set(LevelManager.instance, "_curTimer", (ObscuredFloat)2f);
+            play.Do("wait 4");
             play.Do("tap TreasureChestScript[0]");
             Assert.Contains(Text.fragment_tut_1, play.Do("wait 3"));
             Assert.Contains(Text.fragment_tut_2, play.Do("tap FragmentUITutorial.panelButton"));

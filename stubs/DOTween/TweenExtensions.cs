@@ -1,4 +1,4 @@
-// Stand-in for DOTween: the settings (ease, loops, delay, OnComplete), the sequence builders
+// Stand-in for DOTween: the settings (ease, loops, target, delay, OnComplete), the sequence builders
 // (Append, Join, AppendCallback, InsertCallback) and the controls (Complete, Pause, Restart,
 // PlayForward). Like DOTween, a null or killed tween is ignored.
 namespace DG.Tweening
@@ -46,6 +46,16 @@ namespace DG.Tweening
             {
                 t.loops = loops < 0 ? -1 : (loops == 0 ? 1 : loops);
                 t.loopType = loopType;
+            }
+            return t;
+        }
+
+        /// <summary>The target that DOTween.Kill and DOKill find the tween by.</summary>
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t != null)
+            {
+                t.target = target;
             }
             return t;
         }
