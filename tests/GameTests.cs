@@ -196,6 +196,9 @@ public class GameTests
             string board = File.ReadAllText(Path.Combine(play.SaveDir, "social_local-player.json"));
             Assert.Contains("\"score:BEST_SCORE_LEADERBOARD_ID\":" + score, board);
             Assert.Contains("\"score:BEST_LEVEL_LEADERBOARD_ID\":2", board);
+            // The cloud save holds the new records.
+            string cloud = File.ReadAllText(Path.Combine(play.SaveDir, "cloud", "local-player", "Cloud_Key"));
+            Assert.Contains("\\\"mBestScore\\\":" + score + ",", cloud);
 
             play.Do("tap GameOverUIPanel.homeButton");
             Scenes.RunUntilLoaded();
