@@ -165,8 +165,8 @@ public class CharacterManager : MonoBehaviour {
     }
     
     public void UpgradeCharacter(CharacterData data) {
+        bool wasMaxed = CharacterDataHandler.instance.IsCharMaxedLevel(data.mCharID);
         int powerLevel = CharacterDataHandler.instance.GetPowerLevel(data.mCharID);
-        bool wasMaxed = powerLevel >= data.mCharPower.perLevelValues.Count - 1;
         powerLevel++;
         // The level is capped at the last perLevelValues index. Upgrading a maxed character keeps
         // its level.
