@@ -31,23 +31,23 @@ public abstract class AchievementData : ScriptableObject {
     /// </summary>
     public void CheckProgress()
     {
-        int safeState = 100;
+        int passesLeft = 100;
 
         while(true)
         {
-            safeState--;
+            passesLeft--;
 
-            int quickState = AchievementController.instance.GetAchievementLevel(mType);
+            int level = AchievementController.instance.GetAchievementLevel(mType);
 
-            if (CheckAchievement(quickState))
+            if (CheckAchievement(level))
             {
-                // Reports index quickState before the increment, since that is the tier just
+                // Reports index level before the increment, since that is the tier just
                 // reached.
-                GameAgent.Instance.reportAchievement(mInfoList[quickState].mAchievementGPSID, 1, achievementCallback);
+                GameAgent.Instance.reportAchievement(mInfoList[level].mAchievementGPSID, 1, achievementCallback);
 
-                quickState++;
+                level++;
 
-                AchievementController.instance.SetAchievementLevel(mType, quickState);
+                AchievementController.instance.SetAchievementLevel(mType, level);
             }
             else
             {
@@ -55,7 +55,7 @@ public abstract class AchievementData : ScriptableObject {
             }
 
             // Caps the loop at 100 passes, whatever the counters hold.
-            if(safeState <= 0)
+            if(passesLeft <= 0)
             {
                 break;
             }
@@ -85,8 +85,8 @@ public abstract class AchievementData : ScriptableObject {
 
     public void CollectRewards()
     {
-        int safeState = AchievementController.instance.GetAchievementCollectionState(mType);
-        PlayerData.instance.playerGold += mInfoList[safeState].mGoldRewards;
+        int collectionState = AchievementController.instance.GetAchievementCollectionState(mType);
+        PlayerData.instance.playerGold += mInfoList[collectionState].mGoldRewards;
     }
 
     /// <summary>
@@ -95,20 +95,20 @@ public abstract class AchievementData : ScriptableObject {
     /// </summary>
     public int GetRequirement()
     {
-        int safeState = AchievementController.instance.GetAchievementCollectionState(mType);
-        if(safeState >= mInfoList.Count) {
-            safeState = mInfoList.Count - 1;
+        int collectionState = AchievementController.instance.GetAchievementCollectionState(mType);
+        if(collectionState >= mInfoList.Count) {
+            collectionState = mInfoList.Count - 1;
         }
-        return mInfoList[safeState].mRequirements;
+        return mInfoList[collectionState].mRequirements;
     }
 
     public float GetRewards()
     {
-        int safeState = AchievementController.instance.GetAchievementCollectionState(mType);
-        if (safeState >= mInfoList.Count) {
-            safeState = mInfoList.Count - 1;
+        int collectionState = AchievementController.instance.GetAchievementCollectionState(mType);
+        if (collectionState >= mInfoList.Count) {
+            collectionState = mInfoList.Count - 1;
         }
-        return mInfoList[safeState].mGoldRewards;
+        return mInfoList[collectionState].mGoldRewards;
     }
 
     /// <summary>
@@ -116,9 +116,9 @@ public abstract class AchievementData : ScriptableObject {
     /// </summary>
     public bool FullyCompletedAchievement()
     {
-        int safeState = AchievementController.instance.GetAchievementCollectionState(mType);
+        int collectionState = AchievementController.instance.GetAchievementCollectionState(mType);
 
-        if(safeState >= mInfoList.Count)
+        if(collectionState >= mInfoList.Count)
         {
             return true;
         }

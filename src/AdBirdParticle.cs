@@ -37,10 +37,10 @@ public class AdBirdParticle : MonoBehaviour {
             GameObject go = Instantiate(goldPrefabs);
             go.transform.SetParent(transform);
             go.transform.localScale = Vector3.one;
-            Vector2 oldPos = Vector2.zero;
+            Vector2 spawnPos = Vector2.zero;
             // Coins spread horizontally from -500 to 500 at a height of 0.
-            oldPos.x = Random.Range(-500f, 500f);
-            go.GetComponent<RectTransform>().anchoredPosition = oldPos;
+            spawnPos.x = Random.Range(-500f, 500f);
+            go.GetComponent<RectTransform>().anchoredPosition = spawnPos;
             spawnedObj.Add(go);
         }
 

@@ -271,11 +271,11 @@ public class CharacterManager : MonoBehaviour {
         // Rerolls up to 100 times, skipping maxed and fragment characters, and owned ones while
         // under 3 unlocks. If all tries fail, the last pick is returned anyway.
         int charIndex = UnityEngine.Random.Range(0,charData.charDataList.Count);
-        int charLeft = 100;
+        int triesLeft = 100;
         while (CharacterDataHandler.instance.IsCharMaxedLevel(charData.charDataList[charIndex].mCharID) || charData.charDataList[charIndex].mIsFragmentChar || (CharacterDataHandler.instance.IsCharUnlocked(charData.charDataList[charIndex].mCharID) && CharacterDataHandler.instance.mCharactersUnlocked < 3)) {
-            charLeft--;
+            triesLeft--;
             charIndex = UnityEngine.Random.Range(0,charData.charDataList.Count);
-            if (charLeft <= 0) {
+            if (triesLeft <= 0) {
                 break;
             }
         }

@@ -28,7 +28,7 @@ public class FragmentUnlockUIPanel : UIPanel
     public SCButton backButton;
     public SCButton shareButton;
 
-    private Sprite _fragmentIcons;
+    private Sprite _fragmentIcon;
     private CharacterData _curFragData;
     private bool isNewChar;
 
@@ -102,7 +102,7 @@ public class FragmentUnlockUIPanel : UIPanel
     {
         EnableFragment();
         _curFragData = data;
-        _fragmentIcons = data.mFragmentIconSprite;
+        _fragmentIcon = data.mFragmentIconSprite;
         // This is captured before _ShowAnimations marks the character as owned, so it still
         // reflects the state before the unlock. It later picks the new-character or level-up
         // sound.
@@ -131,7 +131,7 @@ public class FragmentUnlockUIPanel : UIPanel
         float curTheta = 0f;
         for (int i = 0; i < fragmentObjects.Count; i++)
         {
-            fragmentObjects[i].GetComponent<Image>().sprite = _fragmentIcons;
+            fragmentObjects[i].GetComponent<Image>().sprite = _fragmentIcon;
             Vector2 temp = Vector2.zero;
             temp.x = Mathf.Sin(curTheta) * -1200f;
             temp.y = Mathf.Cos(curTheta) * -1200f;
@@ -373,10 +373,10 @@ public class FragmentUnlockUIPanel : UIPanel
         // Six vertices are five star points plus a repeat of the first to close the outline.
         // OpenPanel sets the count to 0 so no old star shows before this coroutine starts.
         lineRenderer.numPositions = 6;
-        float scaleX = 0f;
+        float textureOffsetX = 0f;
         while(true)
         {
-            scaleX += Time.deltaTime * 2f;
+            textureOffsetX += Time.deltaTime * 2f;
             // Vertex order 0,3,1,4,2,0 joins every second fragment, so with five fragments 72
             // degrees apart the line traces a five-pointed star and closes on fragment 0. Index 4
             // is read, so fragmentObjects needs at least five entries while this runs.
@@ -389,10 +389,10 @@ public class FragmentUnlockUIPanel : UIPanel
             // This writes to the shared material, so every renderer using that material scrolls
             // too. The offset grows 2 units per second and wraps after passing 5, about every 2.5
             // seconds.
-            lineRenderer.sharedMaterial.mainTextureOffset = new Vector2(scaleX, 1);
-            if(scaleX > 5f)
+            lineRenderer.sharedMaterial.mainTextureOffset = new Vector2(textureOffsetX, 1);
+            if(textureOffsetX > 5f)
             {
-                scaleX = 0;
+                textureOffsetX = 0;
             }
             yield return 0f;
         }

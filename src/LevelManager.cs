@@ -339,11 +339,11 @@ public class LevelManager : MonoBehaviour {
 
 		// curLevel counts the level being played, so the last cleared level is one less than it.
 		if ((int)curLevel - 1 > (int)PlayerData.instance.bestLevel){
-			int curLevelInt = (int)curLevel - 1;
-			int bestLevelInt = (int)PlayerData.instance.bestLevel;
+			int clearedLevel = (int)curLevel - 1;
+			int bestLevel = (int)PlayerData.instance.bestLevel;
 			// Every multiple of ten above the old best, up to the newly cleared level, is reported
 			// once; e.g. best 8 and cleared 31 reports 10, 20 and 30, best 10 and cleared 20 reports 20.
-			for (int i=bestLevelInt+1; i<=curLevelInt; ++i){
+			for (int i=bestLevel+1; i<=clearedLevel; ++i){
 				if (i % 10 == 0 && i > 0){
 					AnalyticsManager.instance.ReportProgressLevel (i);
 				}

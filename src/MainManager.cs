@@ -144,10 +144,10 @@ public class MainManager : MonoBehaviour
                         // On a tie in characters, gold breaks it: 5/5 with cloud 300 vs local 250
                         // gold adopts cloud, and equal gold keeps local.
                         PlayerSaveData tPlayerSaveData = JsonConvert.DeserializeObject<PlayerSaveData>(tSaveFile["Player_SaveData"]);
-                        int tPlayerGoldNanoCloud = tPlayerSaveData.mGold;
-                        int tPlayerGoldNanolLocal = (int)PlayerData.instance.playerGold;
+                        int tPlayerGoldCloud = tPlayerSaveData.mGold;
+                        int tPlayerGoldLocal = (int)PlayerData.instance.playerGold;
 
-                        if (tPlayerGoldNanoCloud > tPlayerGoldNanolLocal)
+                        if (tPlayerGoldCloud > tPlayerGoldLocal)
                         {
                             SaveDataManager.Instance.SetSaveData(data);
                             Timing.RunCoroutine(_DelayReloadGame());

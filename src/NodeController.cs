@@ -715,20 +715,19 @@ public class NodeController : MonoBehaviour
         {
             int rRow = Random.Range(0, _myNodeArray.GetLength(0));
             int rCol = Random.Range(0, _myNodeArray.GetLength(1));
-            // This local hides the startNodeCell field. Only the ghost's target is picked here.
-            NodeScript startNodeCell = _myNodeArray[rRow, rCol];
+            NodeScript targetNode = _myNodeArray[rRow, rCol];
 
             // Redraws with no limit. This needs at least one inner tile with four enabled
             // neighbours, or the loop never ends.
-            while (startNodeCell.mType == NodeTypes.DISABLED
-                   || IsNodeDisabledOrNull(startNodeCell.upNode)
-                   || IsNodeDisabledOrNull(startNodeCell.downNode)
-                   || IsNodeDisabledOrNull(startNodeCell.leftNode)
-                   || IsNodeDisabledOrNull(startNodeCell.rightNode))
+            while (targetNode.mType == NodeTypes.DISABLED
+                   || IsNodeDisabledOrNull(targetNode.upNode)
+                   || IsNodeDisabledOrNull(targetNode.downNode)
+                   || IsNodeDisabledOrNull(targetNode.leftNode)
+                   || IsNodeDisabledOrNull(targetNode.rightNode))
             {
                 rRow = Random.Range(0, _myNodeArray.GetLength(0));
                 rCol = Random.Range(0, _myNodeArray.GetLength(1));
-                startNodeCell = _myNodeArray[rRow, rCol];
+                targetNode = _myNodeArray[rRow, rCol];
             }
 
             GameObject ghostObj = ObjectPool.instance.GetPooledObject(
@@ -739,7 +738,7 @@ public class NodeController : MonoBehaviour
             GhostScript ghostScript = ghostObj.GetComponent<GhostScript>();
 
             enemyList.Add(ghostScript);
-            ghostScript.RespawnToNode(startNodeCell);
+            ghostScript.RespawnToNode(targetNode);
         }
 
     }

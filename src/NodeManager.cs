@@ -844,7 +844,7 @@ public class NodeManager : MonoBehaviour
         Timing.RunCoroutine(_SkipLevelRoutine(levels, animationTime));
     }
 
-    IEnumerator<float> _SkipLevelRoutine(int levels, float timer)
+    IEnumerator<float> _SkipLevelRoutine(int levels, float animationTime)
     {
         //Determine the speed of the tween animation
         float singleDuration = 0.25f;

@@ -9,7 +9,7 @@ public static class PlayerPrefsHandler {
     /// <summary>
     /// Zero, or a missing key, marks a player who has not started before.
     /// </summary>
-    static string firstTimer = "FreshMeat";
+    static string firstTimerKey = "FreshMeat";
 
     static string magnetKeyString = "MagnetPower";
     static string talismanKeyString = "TalismanPower";
@@ -76,9 +76,9 @@ public static class PlayerPrefsHandler {
     /// </summary>
     public static bool IsFirstTimePlayer()
     {
-        if(PlayerPrefs.GetInt(firstTimer) == 0)
+        if(PlayerPrefs.GetInt(firstTimerKey) == 0)
         {
-            PlayerPrefs.SetInt(firstTimer, 1);
+            PlayerPrefs.SetInt(firstTimerKey, 1);
             PlayerPrefs.Save();
             return true;
         }
