@@ -91,8 +91,7 @@ public class AdBirdScript : MonoBehaviour {
         PlayerData.instance.RefreshBirdTime();
         // Random direction. Scale x of 1 or -1 mirrors the sprite, and the crossing takes 25
         // seconds before DestroyBird hides it.
-        float randomNumber = UnityEngine.Random.value;
-        if(randomNumber > 0.5f)
+        if(UnityEngine.Random.value > 0.5f)
         {
             Vector3 oldScale = myBirdRect.localScale;
             oldScale.x = 1;

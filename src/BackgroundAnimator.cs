@@ -33,8 +33,7 @@ public class BackgroundAnimator : MonoBehaviour
 
         // The base sprite is loaded by Resources path, so it must stay under a
         // Resources/Background folder with that name.
-        Sprite backgroundBaseSprite = Resources.Load<Sprite>("Background/bg_base");
-        m_BgSpriteRenderer.sprite = backgroundBaseSprite;
+        m_BgSpriteRenderer.sprite = Resources.Load<Sprite>("Background/bg_base");
     }
 
     /// <summary>

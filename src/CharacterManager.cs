@@ -96,14 +96,13 @@ public class CharacterManager : MonoBehaviour {
         _unlockedAvatars = _unlockedAvatars.OrderBy(cScript => cScript.GetSortID()).ToList();
         int unlockCount = 0;
         fragmentCharUnlocked = 0;
-        int normalChars = normalCharacters;
 
         for (int i = 0; i < _unlockedAvatars.Count; i++) {
             if (_unlockedAvatars[i].IsFragmentChar()) {
                 // Unlocked normal tiles move to the front in sort order. Unlocked fragment tiles
                 // start at the normalCharacters index, so that value must match the count of
                 // normal characters.
-                _unlockedAvatars[i].transform.SetSiblingIndex(normalChars + fragmentCharUnlocked);
+                _unlockedAvatars[i].transform.SetSiblingIndex(normalCharacters + fragmentCharUnlocked);
                 fragmentCharUnlocked++;
             } else {
                 _unlockedAvatars[i].transform.SetSiblingIndex(unlockCount);
@@ -135,8 +134,7 @@ public class CharacterManager : MonoBehaviour {
             }
         }
 
-        CharAvatarScript curAvatar = _charAvatarList[panelIndex];
-        _currentChosenAvatar = curAvatar;
+        _currentChosenAvatar = _charAvatarList[panelIndex];
         _currentChosenAvatar.HighlightAvatarButton();
         _mainCharData = data;
         _mainPanel.SetUpMainPanel(data);
@@ -234,11 +232,10 @@ public class CharacterManager : MonoBehaviour {
                 _unlockedAvatars = _unlockedAvatars.OrderBy(cScript => cScript.GetSortID()).ToList();
                 int unlockCount = 0;
                 fragmentCharUnlocked = 0;
-                int normalChars = normalCharacters;
 
                 for (int i = 0; i < _unlockedAvatars.Count; i++) {
                     if (_unlockedAvatars[i].IsFragmentChar()) {
-                        _unlockedAvatars[i].transform.SetSiblingIndex(normalChars + fragmentCharUnlocked);
+                        _unlockedAvatars[i].transform.SetSiblingIndex(normalCharacters + fragmentCharUnlocked);
                         fragmentCharUnlocked++;
                     } else {
                         _unlockedAvatars[i].transform.SetSiblingIndex(unlockCount);
@@ -313,28 +310,23 @@ public class CharacterManager : MonoBehaviour {
     public Sprite[] GetMainCharSpriteList() {
         // Loads every sprite under the main character's resource folder plus the direction
         // subfolder, for example "/Down".
-        Sprite[] sprites = Resources.LoadAll<Sprite> (_mainCharData.mSpriteResourceFolder + "/Down");
-        return sprites;
+        return Resources.LoadAll<Sprite> (_mainCharData.mSpriteResourceFolder + "/Down");
     }
 
     public Sprite[] GetMainCharDeathSpriteList() {
-        Sprite[] sprites = Resources.LoadAll<Sprite>(_mainCharData.mSpriteResourceFolder + "/Fall");
-        return sprites;
+        return Resources.LoadAll<Sprite>(_mainCharData.mSpriteResourceFolder + "/Fall");
     }
 
     public Sprite[] GetLeftViewSpriteList() {
-        Sprite[] sprites = Resources.LoadAll<Sprite> (_mainCharData.mSpriteResourceFolder + "/Left");
-        return sprites;
+        return Resources.LoadAll<Sprite> (_mainCharData.mSpriteResourceFolder + "/Left");
     }
 
     public Sprite[] GetRightViewSpriteList() {
-        Sprite[] sprites = Resources.LoadAll<Sprite> (_mainCharData.mSpriteResourceFolder + "/Right");
-        return sprites;
+        return Resources.LoadAll<Sprite> (_mainCharData.mSpriteResourceFolder + "/Right");
     }
 
     public Sprite[] GetUpViewSpriteList() {
-        Sprite[] sprites = Resources.LoadAll<Sprite>(_mainCharData.mSpriteResourceFolder + "/Up");
-        return sprites;
+        return Resources.LoadAll<Sprite>(_mainCharData.mSpriteResourceFolder + "/Up");
     }
 
     #endregion

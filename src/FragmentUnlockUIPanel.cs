@@ -176,7 +176,7 @@ public class FragmentUnlockUIPanel : UIPanel
         // EnableFragment turns them back on for the next showing.
         for (int i = 0; i < fragmentObjects.Count; i++)
         {
-            (fragmentObjects[i].GetComponent<TrailRenderer>() as TrailRenderer).enabled = false;
+            fragmentObjects[i].GetComponent<TrailRenderer>().enabled = false;
             // This uses world position (DOMove), while the earlier tween used anchored position,
             // so the fragments meet the idol wherever its parent sits.
             fragmentObjects[i].transform.DOMove(goldenIdolRect.transform.position, 0.4f).SetEase(Ease.InExpo);
@@ -363,7 +363,7 @@ public class FragmentUnlockUIPanel : UIPanel
         
         for(int i = 0; i < fragmentObjects.Count; i++)
         {
-            (fragmentObjects[i].GetComponent<TrailRenderer>() as TrailRenderer).enabled = true;
+            fragmentObjects[i].GetComponent<TrailRenderer>().enabled = true;
             fragmentObjects[i].gameObject.SetActive(true);
         }
     }

@@ -459,7 +459,7 @@ public class GameOverUIPanel : UIPanel
 
         for (int i = 0; i < chestCount; i++)
         {
-            GameObject b = Instantiate(endGameTressureBox, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject b = Instantiate(endGameTressureBox, Vector3.zero, Quaternion.identity);
             b.transform.SetParent(endGameTressureBoxHolder);
             b.transform.localScale = Vector3.one;
             tList.Add(b);

@@ -204,8 +204,7 @@ public class InGameUIManager : UIManager
 
 	public void CloseRevivePanel()
 	{
-		UIPanel panel = GetUIPanel (UIPanelType.REVIVE);
-		panel.ClosePanel ();
+		GetUIPanel (UIPanelType.REVIVE).ClosePanel ();
 	}
 
 	public void StartPreGameRoutine()

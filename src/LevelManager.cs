@@ -92,7 +92,7 @@ public class LevelManager : MonoBehaviour {
 	#region Unity Stuff
 	void Awake(){
 		instance = this;
-		_timerMax = (ObscuredFloat)gameData.maxTimer;
+		_timerMax = gameData.maxTimer;
 		_reviveRetries = gameData.maxRetries;
 		// Each manager gets its own Timing component, which Start makes the shared instance so
 		// coroutines here run on it.

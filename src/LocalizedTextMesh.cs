@@ -22,7 +22,6 @@ public class LocalizedTextMesh : MonoBehaviour {
             Debug.LogError("Please set the KeyValue that should be used for this TextMesh (" + name + ")");
             return;
         }
-        var text = gameObject.GetComponent<TextMesh>();
-        text.text = Language.Get(keyValue);
+        gameObject.GetComponent<TextMesh>().text = Language.Get(keyValue);
     }
 }

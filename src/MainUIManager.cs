@@ -21,7 +21,7 @@ public class MainUIManager : UIManager
 #if UNITY_EDITOR
 		if (Input.GetKeyDown (KeyCode.Alpha1))
 		{
-			PlayerData.instance.playerGold += (ObscuredInt) (300);
+			PlayerData.instance.playerGold += 300;
 		}
 #endif
 

@@ -2324,10 +2324,9 @@ public class NodeController : MonoBehaviour
     /// </summary>
     private void SpawnCoins(int coinAmount)
     {
-        int cAmount = coinAmount;
         int index;
         NodeScript node, newNode;
-        for (int i = 0; i < cAmount; i++)
+        for (int i = 0; i < coinAmount; i++)
         {
             index = Random.Range(1, pickedPath.Count);
             node = pickedPath[index];

@@ -118,8 +118,7 @@ public class SoundManager : MonoBehaviour {
         Timing.KillCoroutines(_fadeOutRoutine);
         bgmSource.loop = looping;
 
-        AudioClip clipToPlay = GetBGMClip(id);
-        bgmSource.clip = clipToPlay;
+        bgmSource.clip = GetBGMClip(id);
 
         bgmSource.Play();
     }
@@ -155,9 +154,7 @@ public class SoundManager : MonoBehaviour {
 
         // The start volume is restored after stopping, so the next track plays at the earlier
         // level.
-        curVol = init;
-
-        bgmSource.volume = curVol;
+        bgmSource.volume = init;
     }
 
     // to play sfx

@@ -98,8 +98,7 @@ public class TreasureChestScript : MonoBehaviour, IPointerEnterHandler, IPointer
         {
             float x = radius * Mathf.Cos(angle);
             float y = radius * Mathf.Sin(angle);
-            Vector3 xy = new Vector3(x, y, 0);
-            spawnPos.Add(xy);
+            spawnPos.Add(new Vector3(x, y, 0));
         }
         for (int i = 0; i < treasureContentList.Count; i++)
         {

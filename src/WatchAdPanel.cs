@@ -83,8 +83,7 @@ public class WatchAdPanel : UIPanel {
         if (success) {
             AchievementController.instance.mAchievementList[AchievementType.WATCH_ADS].mProgress += 1;
             AchievementController.instance.UpdateAchievements();
-            var pd = PlayerData.instance;
-            pd.playerGold +=  rewardAmount;
+            PlayerData.instance.playerGold +=  rewardAmount;
 
             if (SceneManager.GetActiveScene().name == "Game") {
                 var gameOverPanel = (GameOverUIPanel) UIManager.instance.GetUIPanel(UIPanelType.GAME_OVER);
