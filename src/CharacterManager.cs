@@ -352,7 +352,7 @@ public class CharacterManager : MonoBehaviour {
 
     public bool CanUnlockFragmentChar() {
         // Scans fragment ids 0 to 6 and reports whether any holds at least 5 fragments.
-        for (int i = 0; i < 7; i++) {
+        for (int i = 0; i < (int)FRAGMENT_ID.TOTAL; i++) {
             if (PlayerData.instance.GetFragmentCount((FRAGMENT_ID)i) >= 5) {
                 return true;
             }

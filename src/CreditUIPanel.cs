@@ -48,8 +48,8 @@ public class CreditUIPanel : UIPanel {
         mSeq.SetEase (Ease.InOutCubic);
         // Panel and back button move together over the same scaled duration; 761 is the back
         // button's resting Y.
-        mSeq.Append (mainPanel.DOAnchorPosY (0, 1f * UIHelper.durationModifier));
-        mSeq.Join (backButton.GetComponent<RectTransform> ().DOAnchorPosY (761f, 1f * UIHelper.durationModifier));
+        mSeq.Append (mainPanel.DOAnchorPosY (0, ANIMATION_DURATION * UIHelper.durationModifier));
+        mSeq.Join (backButton.GetComponent<RectTransform> ().DOAnchorPosY (761f, ANIMATION_DURATION * UIHelper.durationModifier));
         mSeq.AppendCallback (() => {
             // Settings content is hidden only after the slide ends, so it stays visible behind the
             // panel while it moves.
@@ -73,7 +73,7 @@ public class CreditUIPanel : UIPanel {
         // A 0.3s hop in place, joined with the slide; the 0.2s delay on the drop lets the hop play
         // before the button falls.
         mSeq.Append (backButton.GetComponent<RectTransform> ().DOJumpAnchorPos (backButton.GetComponent<RectTransform> ().anchoredPosition, 80f, 1, 0.3f * UIHelper.durationModifier));
-        mSeq.Join (mainPanel.DOAnchorPosY (-1920f, 1f * UIHelper.durationModifier));
+        mSeq.Join (mainPanel.DOAnchorPosY (-1920f, ANIMATION_DURATION * UIHelper.durationModifier));
         mSeq.Join (backButton.GetComponent<RectTransform> ().DOAnchorPosY (-1159f, 0.8f * UIHelper.durationModifier).SetDelay (0.2f * UIHelper.durationModifier));
         mSeq.AppendCallback (() => {
             DisablePanel ();

@@ -189,9 +189,9 @@ public class FollowUIPanel : UIPanel {
         mSeq.AppendCallback (() => {
             EnablePanel ();
         });
-        mSeq.Append (mainPanelRect.DOAnchorPosY (0, 1f * UIHelper.durationModifier));
+        mSeq.Append (mainPanelRect.DOAnchorPosY (0, ANIMATION_DURATION * UIHelper.durationModifier));
         mSeq.Join (raycastBlocker.DOFade (0.8f, 0.5f * UIHelper.durationModifier));
-        mSeq.Join (backButton.GetComponent<RectTransform> ().DOAnchorPosY (519f, 1f * UIHelper.durationModifier));
+        mSeq.Join (backButton.GetComponent<RectTransform> ().DOAnchorPosY (519f, ANIMATION_DURATION * UIHelper.durationModifier));
         // Input is turned on only after the slide-in, so a tap during the move is not handled.
         mSeq.AppendCallback (() => {
             EnableInput ();
@@ -203,7 +203,7 @@ public class FollowUIPanel : UIPanel {
         mSeq = DOTween.Sequence ();
         mSeq.SetEase (Ease.InOutCubic);
         mSeq.Append (backButton.GetComponent<RectTransform> ().DOJumpAnchorPos (backButton.GetComponent<RectTransform> ().anchoredPosition, 100f, 1, 0.3f * UIHelper.durationModifier));
-        mSeq.Join (mainPanelRect.DOAnchorPosY (-1920f, 1f * UIHelper.durationModifier));
+        mSeq.Join (mainPanelRect.DOAnchorPosY (-1920f, ANIMATION_DURATION * UIHelper.durationModifier));
         mSeq.Join (raycastBlocker.DOFade (0, 0.5f * UIHelper.durationModifier));
         // The drop is delayed 0.2s so the 0.3s hop is seen before the button falls to its
         // off-screen Y.

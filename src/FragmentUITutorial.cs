@@ -46,7 +46,7 @@ public class FragmentUITutorial : UIPanel {
         mSeq.AppendCallback (() => {
             EnablePanel ();
         });
-        mSeq.Append (panelRect.DOAnchorPosY (-765, 1f * UIHelper.durationModifier).SetEase(Ease.OutBack));
+        mSeq.Append (panelRect.DOAnchorPosY (-765, ANIMATION_DURATION * UIHelper.durationModifier).SetEase(Ease.OutBack));
         // This loop sits outside mSeq, so mSeq.Complete does not stop it; only arrowRect.DOKill on
         // close does.
         arrowRect.DOJumpAnchorPos (arrowRect.anchoredPosition, -50, 1, 0.3f).SetLoops(Int32.MaxValue);
@@ -64,7 +64,7 @@ public class FragmentUITutorial : UIPanel {
 
             mSeq = DOTween.Sequence ();
             mSeq.SetEase (Ease.InOutCubic);
-            mSeq.Join (panelRect.DOAnchorPosY (-1920f, 1f * UIHelper.durationModifier));
+            mSeq.Join (panelRect.DOAnchorPosY (-1920f, ANIMATION_DURATION * UIHelper.durationModifier));
             mSeq.AppendCallback (() => {
                 // The tutorial is marked done only after the panel has slid away.
                 TutorialDataHolder.instance.fragment_tutorial = true;

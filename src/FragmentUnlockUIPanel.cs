@@ -336,9 +336,9 @@ public class FragmentUnlockUIPanel : UIPanel
         seq.Append(backButtonRect.DOJumpAnchorPos(backButtonRect.anchoredPosition, 100f, 1, 0.3f * 
         UIHelper.durationModifier )); // Show that the button got pressed
         seq.Join(raycastBlocker.DOFade(0f, 0.3f * UIHelper.durationModifier ));
-        seq.Join(shareButtonRect.DOAnchorPosY(-2426, 1f * UIHelper.durationModifier ).SetDelay(0.2f * UIHelper.durationModifier ));
-        seq.Join(charPanelRect.DOAnchorPosY(-1920, 1f * UIHelper.durationModifier ));
-        seq.Join(backButtonRect.DOAnchorPosY(-2426, 1f * UIHelper.durationModifier ));
+        seq.Join(shareButtonRect.DOAnchorPosY(-2426, ANIMATION_DURATION * UIHelper.durationModifier ).SetDelay(0.2f * UIHelper.durationModifier ));
+        seq.Join(charPanelRect.DOAnchorPosY(-1920, ANIMATION_DURATION * UIHelper.durationModifier ));
+        seq.Join(backButtonRect.DOAnchorPosY(-2426, ANIMATION_DURATION * UIHelper.durationModifier ));
         seq.AppendCallback(() =>
         {
             UIManager.instance.OpenPanel(UIPanelType.CHARACTER);

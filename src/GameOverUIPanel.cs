@@ -236,7 +236,7 @@ public class GameOverUIPanel : UIPanel
             panel.SetUpAndOpen("PLEASE ENSURE YOU HAVE A STABLE INTERNET CONNECTION", true);
             return;
         }
-        else if(!SSAgent.Instance.showVideoAds("Game_Over", IncreaseGoldCoinEarned))
+        else if(!SSAgent.Instance.showVideoAds(AdManager.GameOverAdPlacementID, IncreaseGoldCoinEarned))
         {
             OpenNoAdsCurrently();
             return;

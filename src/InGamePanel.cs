@@ -68,8 +68,8 @@ public class InGamePanel : UIPanel
 		// Both bars move together because Join runs the bottom tween in parallel with the top one;
 		// the callback fires only after the full duration.
 		Sequence seq = DOTween.Sequence ();
-		seq.Append (topBlockRect.DOAnchorPosY (43f, 1f * UIHelper.durationModifier));
-		seq.Join (btmBlockRect.DOAnchorPosY (0f, 1f * UIHelper.durationModifier));
+		seq.Append (topBlockRect.DOAnchorPosY (43f, ANIMATION_DURATION * UIHelper.durationModifier));
+		seq.Join (btmBlockRect.DOAnchorPosY (0f, ANIMATION_DURATION * UIHelper.durationModifier));
 		seq.AppendCallback (() =>
 		                    {
 			// Clearing this flag re-enables back-key handling in the UI managers, which ignore

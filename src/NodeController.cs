@@ -2461,9 +2461,9 @@ public class NodeController : MonoBehaviour
     {
         NodeScript node;
         TileSet randomSet = NodeManager.instance.GetTileSet((TileSetType)Random.Range(0, 5));
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < NodePreData.nodeSquareCount; i++)
         {
-            for (int j = 0; j < 7; j++)
+            for (int j = 0; j < NodePreData.nodeSquareCount; j++)
             {
                 node = _myNodeArray[i, j];
                 if (node.mType != NodeTypes.DISABLED &&
@@ -2478,9 +2478,9 @@ public class NodeController : MonoBehaviour
     public void RevertToOriginal()
     {
         NodeScript node;
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < NodePreData.nodeSquareCount; i++)
         {
-            for (int j = 0; j < 7; j++)
+            for (int j = 0; j < NodePreData.nodeSquareCount; j++)
             {
                 node = _myNodeArray[i, j];
                 if (node.mType != NodeTypes.DISABLED &&

@@ -310,7 +310,7 @@ public class NodeManager : MonoBehaviour
             else
             {
                 nController.RandomLevel(GetTileSet(Random.Range(0, 5)), BoardPathType.SEVEN_BY_SEVEN, testType,
-                                  (BoardDifficulty)Random.Range(0, 4), 0);
+                                  (BoardDifficulty)Random.Range(0, (int)BoardDifficulty.TOTAL), 0);
             }
         }
         else

@@ -110,7 +110,7 @@ public class ReviveUIPanel : UIPanel
     {
         // A false return means no ad could be shown, and the callback is not relied on for that
         // case.
-        if (!SSAgent.Instance.showVideoAds("Revive", AdReviveSuccessCallback))
+        if (!SSAgent.Instance.showVideoAds(AdManager.ReviveAdPlacementID, AdReviveSuccessCallback))
         {
             OpenNoAdsCurrently();
             return;
@@ -164,7 +164,7 @@ public class ReviveUIPanel : UIPanel
         Sequence seq = DOTween.Sequence();
 
         seq.Append(cancelRect.DOJumpAnchorPos(cancelRect.anchoredPosition, 60.0f, 1, 0.3f * UIHelper.durationModifier));
-        seq.Join(mainPanelRect.DOAnchorPosY(-1920, 1f * UIHelper.durationModifier));
+        seq.Join(mainPanelRect.DOAnchorPosY(-1920, ANIMATION_DURATION * UIHelper.durationModifier));
         seq.Join(raycastBlocker.DOFade(0, 0.5f * UIHelper.durationModifier));
         seq.Join(cancelRect.DOAnchorPosY(-1288, 0.8f * UIHelper.durationModifier).SetDelay(0.2f * UIHelper.durationModifier));
         seq.OnComplete(() => {
@@ -180,7 +180,7 @@ public class ReviveUIPanel : UIPanel
         UIManager.instance.isTransitioning = true;
         Sequence seq = DOTween.Sequence();
         seq.Append(cancelRect.DOJumpAnchorPos(cancelRect.anchoredPosition, 60.0f, 1, 0.3f * UIHelper.durationModifier));
-        seq.Join(mainPanelRect.DOAnchorPosY(-1920, 1f * UIHelper.durationModifier));
+        seq.Join(mainPanelRect.DOAnchorPosY(-1920, ANIMATION_DURATION * UIHelper.durationModifier));
         seq.Join(cancelRect.DOAnchorPosY(-1288, 0.8f * UIHelper.durationModifier).SetDelay(0.2f * UIHelper.durationModifier));
         seq.OnComplete(() => {
             DisablePanel();

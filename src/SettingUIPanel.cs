@@ -151,7 +151,7 @@ public class SettingUIPanel : UIPanel
         mSeq = DOTween.Sequence();
         mSeq.SetEase(Ease.InOutCubic);
         mSeq.AppendCallback(() => { EnablePanel(); });
-        mSeq.Append(mainPanelTransform.DOAnchorPosY(0, 1f * UIHelper.durationModifier));
+        mSeq.Append(mainPanelTransform.DOAnchorPosY(0, ANIMATION_DURATION * UIHelper.durationModifier));
         mSeq.AppendCallback(() => { UIManager.instance.isTransitioning = false; });
     }
 
@@ -160,7 +160,7 @@ public class SettingUIPanel : UIPanel
         UIManager.instance.isTransitioning = true;
         mSeq = DOTween.Sequence();
         mSeq.SetEase(Ease.InOutCubic);
-        mSeq.Append(mainPanelTransform.DOAnchorPosY(-1920, 1f * UIHelper.durationModifier));
+        mSeq.Append(mainPanelTransform.DOAnchorPosY(-1920, ANIMATION_DURATION * UIHelper.durationModifier));
         mSeq.AppendCallback(() =>
         {
             DisablePanel();

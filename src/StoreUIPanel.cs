@@ -84,7 +84,7 @@ public class StoreUIPanel : UIPanel
         mSeq = DOTween.Sequence();
         mSeq.SetEase(Ease.InOutCubic);
         mSeq.AppendCallback(() => { EnablePanel(); });
-        mSeq.Append(mainPanelRect.DOAnchorPosY(0, 1f * UIHelper.durationModifier));
+        mSeq.Append(mainPanelRect.DOAnchorPosY(0, ANIMATION_DURATION * UIHelper.durationModifier));
         mSeq.Join(raycastBlocker.DOFade(0.8f, 0.5f * UIHelper.durationModifier));
         mSeq.AppendCallback(() => { UIManager.instance.isTransitioning = false; });
     }
@@ -95,7 +95,7 @@ public class StoreUIPanel : UIPanel
         UIManager.instance.isTransitioning = true;
         mSeq = DOTween.Sequence();
         mSeq.SetEase(Ease.InOutCubic);
-        mSeq.Append(mainPanelRect.DOAnchorPosY(-1920, 1f * UIHelper.durationModifier));
+        mSeq.Append(mainPanelRect.DOAnchorPosY(-1920, ANIMATION_DURATION * UIHelper.durationModifier));
         mSeq.Join(raycastBlocker.DOFade(0f, 0.5f * UIHelper.durationModifier));
         mSeq.AppendCallback(() =>
         {

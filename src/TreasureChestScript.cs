@@ -234,11 +234,11 @@ public class TreasureChestScript : MonoBehaviour, IPointerEnterHandler, IPointer
         {
             //generate random content
             ChestContent content = ChestContent.TOTAL;
-            // Random.Range with int arguments excludes the upper bound, so 3 gives values 0 to 2
+            // Random.Range with int arguments excludes the upper bound, so TOTAL (3) gives values 0 to 2
             // and 2 gives 0 to 1.
             if (weightageCounter > fragmentWeightage)
             {
-                content = (ChestContent)Random.Range(0, 3);
+                content = (ChestContent)Random.Range(0, (int)ChestContent.TOTAL);
             }
             else if (weightageCounter > elixirWeightage)
             {

@@ -58,7 +58,7 @@ public class WatchAdPanel : UIPanel {
             
             // A false return means no ad could be shown, and the reward callback is not expected.
             // Otherwise SuccesfullAdView later receives the result.
-            if (!SSAgent.Instance.showVideoAds("Bird",SuccesfullAdView)) {
+            if (!SSAgent.Instance.showVideoAds(AdManager.BirdAdPlacementID,SuccesfullAdView)) {
                 OpenNoAdsCurrently();
             }
         }
@@ -129,7 +129,7 @@ public class WatchAdPanel : UIPanel {
         mSeq = DOTween.Sequence();
         mSeq.SetEase(Ease.InOutCubic);
         mSeq.Append(backButtonRect.DOJumpAnchorPos(backButtonRect.anchoredPosition,100,1, 0.3f * UIHelper.durationModifier));
-        mSeq.Join(mainPanelRect.DOAnchorPosY(-1920,1f * UIHelper.durationModifier));
+        mSeq.Join(mainPanelRect.DOAnchorPosY(-1920,ANIMATION_DURATION * UIHelper.durationModifier));
         mSeq.Join(raycastBlocker.DOFade(0f, 0.5f * UIHelper.durationModifier));
         // The delay is relative to this joined group. With a modifier of 1 this tween runs from
         // 0.2 to 1.0, ending together with the panel slide, and then the final callback fires.
