@@ -59,8 +59,8 @@ public class AdBirdScript : MonoBehaviour {
 
     void ClickOnBird()
     {
-        WatchAdPanel wap = UIManager.instance.GetUIPanel(UIPanelType.WATCH_AD) as WatchAdPanel;
-        wap.rewardAmount = randomReward;
+        WatchAdPanel watchAdPanel = UIManager.instance.GetUIPanel(UIPanelType.WATCH_AD) as WatchAdPanel;
+        watchAdPanel.rewardAmount = randomReward;
         UIManager.instance.OpenPanel(UIPanelType.WATCH_AD);
     }
 

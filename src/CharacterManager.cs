@@ -62,18 +62,18 @@ public class CharacterManager : MonoBehaviour {
             charData.charDataList[i].mCharPower.InitializePower(charData.charDataList[i].mCharID);
             GameObject tempPanel = Instantiate(charPanelPrefab);
             tempPanel.transform.SetParent((UIManager.instance.GetUIPanel(UIPanelType.CHARACTER) as CharacterUIPanel).charContent.transform);
-            CharAvatarScript cps = tempPanel.GetComponent<CharAvatarScript>();
-            _charAvatarList.Add(cps);
+            CharAvatarScript charAvatar = tempPanel.GetComponent<CharAvatarScript>();
+            _charAvatarList.Add(charAvatar);
 
             if (CharacterDataHandler.instance.IsCharUnlocked(charData.charDataList[i].mCharID)) {
-                cps.SetUpChar(charData.charDataList[i]);
-                _unlockedAvatars.Add(cps);
+                charAvatar.SetUpChar(charData.charDataList[i]);
+                _unlockedAvatars.Add(charAvatar);
             } else {
-                cps.SetUpChar(charData.charDataList[i]);
+                charAvatar.SetUpChar(charData.charDataList[i]);
             }
 
             if (charData.charDataList[i].mCharID == mainPanelChar) {
-                _currentChosenAvatar = cps;
+                _currentChosenAvatar = charAvatar;
                 _currentChosenAvatar.HighlightAvatarButton();
                 ChangeMainChar(charData.charDataList[i], _currentChosenAvatar);
                 _mainCharData = charData.charDataList[i];

@@ -12,8 +12,8 @@ public class FragmentScript : MonoBehaviour
     /// </summary>
     public void SetUpFragment()
     {
-        CharacterData _data = CharacterDataHandler.instance.GetRandomFragmentChar();
-        _mID = _data.mFragmentID;
-        GetComponent<Image>().sprite = _data.mFragmentIconSprite;
+        CharacterData fragmentChar = CharacterDataHandler.instance.GetRandomFragmentChar();
+        _mID = fragmentChar.mFragmentID;
+        GetComponent<Image>().sprite = fragmentChar.mFragmentIconSprite;
     }
 }

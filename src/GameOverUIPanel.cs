@@ -459,12 +459,12 @@ public class GameOverUIPanel : UIPanel
 
         for (int i = 0; i < chestCount; i++)
         {
-            GameObject b = Instantiate(endGameTressureBox, Vector3.zero, Quaternion.identity);
-            b.transform.SetParent(endGameTressureBoxHolder);
-            b.transform.localScale = Vector3.one;
-            tList.Add(b);
+            GameObject chest = Instantiate(endGameTressureBox, Vector3.zero, Quaternion.identity);
+            chest.transform.SetParent(endGameTressureBoxHolder);
+            chest.transform.localScale = Vector3.one;
+            tList.Add(chest);
 
-            b.SetActive(false);
+            chest.SetActive(false);
         }
 
         RectTransform[] tArray = new RectTransform[tList.Count];

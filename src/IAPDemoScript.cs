@@ -62,7 +62,7 @@ public class IAPDemoScript : MonoBehaviour
 	public void OnBuyItemClicked()
 	{
 		// Products are matched by display name, so when names repeat the first match is bought.
-		int selectIndex = m_shopProducts.FindIndex( (IAPProduct ni) => { return ni.m_name == m_uiDropDownList.options[m_uiDropDownList.value].text;});
+		int selectIndex = m_shopProducts.FindIndex( (IAPProduct product) => { return product.m_name == m_uiDropDownList.options[m_uiDropDownList.value].text;});
 		if (selectIndex == -1)
 			m_uiTextMsg.text = "Wrong Selection is Clicked";
 		else if (m_shopProducts[selectIndex].m_id == _identifiers[0])

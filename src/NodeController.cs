@@ -100,11 +100,11 @@ public class NodeController : MonoBehaviour
             delta += 0.04f;
             for (int col = 0; col < maxSquare; col++)
             {
-                Vector3 _myPosition = transform.position;
-                _myPosition.x = transform.position.x + col*size;
-                _myPosition.y = transform.position.y + row*size;
-                _myPosition.z = transform.position.z + delta;
-                GameObject go = Instantiate(nodePrefab, _myPosition, Quaternion.identity);
+                Vector3 tilePosition = transform.position;
+                tilePosition.x = transform.position.x + col*size;
+                tilePosition.y = transform.position.y + row*size;
+                tilePosition.z = transform.position.z + delta;
+                GameObject go = Instantiate(nodePrefab, tilePosition, Quaternion.identity);
                 NodeScript myNodeScript = go.GetComponent<NodeScript>();
                 go.transform.localScale = Vector3.one*size;
                 _myNodeArray[row, col] = myNodeScript;
@@ -1859,11 +1859,11 @@ public class NodeController : MonoBehaviour
             delta += 0.04f;
             for (int col = 0; col < _myNodeArray.GetLength(1); col++)
             {
-                Vector3 _myPosition = transform.position;
-                _myPosition.x = transform.position.x + col*size;
-                _myPosition.y = transform.position.y + row*size;
-                _myPosition.z = transform.position.z + delta;
-                _myNodeArray[row, col].transform.position = _myPosition;
+                Vector3 tilePosition = transform.position;
+                tilePosition.x = transform.position.x + col*size;
+                tilePosition.y = transform.position.y + row*size;
+                tilePosition.z = transform.position.z + delta;
+                _myNodeArray[row, col].transform.position = tilePosition;
             }
         }
 

@@ -145,14 +145,14 @@ public class PurchaseGoldUI : UIPanel
 
             spawnPos.Add(newPos);
 
-            GameObject _obj = GameObject.Instantiate(goldPrefabs);
-            _obj.transform.SetParent(this.transform);
-            _obj.transform.localScale = Vector3.one;
+            GameObject goldObj = GameObject.Instantiate(goldPrefabs);
+            goldObj.transform.SetParent(this.transform);
+            goldObj.transform.localScale = Vector3.one;
             // Each coin starts at the centre of the gold image and is hidden until the burst.
-            _obj.transform.position = goldImage.transform.position;
+            goldObj.transform.position = goldImage.transform.position;
 
-            spawnedObj.Add(_obj);
-            _obj.SetActive(false);
+            spawnedObj.Add(goldObj);
+            goldObj.SetActive(false);
         }
 
         //Animate
